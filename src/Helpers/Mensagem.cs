@@ -1,0 +1,10 @@
+namespace BelriTia.Helpers
+{
+    /// <summary>
+    /// Payload carrying the total notification count.
+    /// </summary>
+    public class Mensagem
+    {
+        public int TotalNotificacoes { get; set; }
+    }
+}

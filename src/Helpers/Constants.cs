@@ -1,0 +1,6 @@
+namespace BelriTia.Helpers
+{
+    public static class Constants
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace BelriTia.Interfaces
+{
+    public interface IToast
+    {
+        void ShowShortToast(string mensagem);
+    }
+}

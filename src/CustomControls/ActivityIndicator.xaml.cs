@@ -1,4 +1,3 @@
-using BelriTia.Interface;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -13,7 +13,7 @@ namespace BelriTia.Helpers
     public static class Settings
     {
         /// <summary>
-        /// Null means no one is logged in, and ServidorTCE is then false.
+        /// Null means no one is logged in, and ServidorVELRELIN is then false.
         /// </summary>
         public static Usuario UsuarioLogado = null;
         public static string TokenNotificacao = null;
@@ -21,7 +21,7 @@ namespace BelriTia.Helpers
         public static string Path = null;
         public static List<KeyValuePair<string, string>> AndroidIntentKeys = new List<KeyValuePair<string, string>>();
 
-        public static bool ServidorTCE => UsuarioLogado != null && UsuarioLogado.Servidor;
+        public static bool ServidorVELRELIN => UsuarioLogado != null && UsuarioLogado.Servidor;
         public static bool IsConnected = false;
         /// <summary>
         /// Array of URL, title and a flag kept as the text "true".

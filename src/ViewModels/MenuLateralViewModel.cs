@@ -13,6 +13,7 @@ using BelriTia.Helpers;
 using BelriTia.Interfaces;
 using BelriTia.Model;
 using BelriTia.Views;
+using Notificacao = BelriTia.Views.Notificacao;
 using Xamarin.Forms;
 
 namespace BelriTia.ViewModels

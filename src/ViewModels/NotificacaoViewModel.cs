@@ -8,6 +8,7 @@ using BelriTia.Helpers;
 using BelriTia.Model;
 using BelriTia.ServiceApi.Interface;
 using BelriTia.Views;
+using Notificacao = BelriTia.Model.Notificacao;
 using Xamarin.Forms;
 
 namespace BelriTia.ViewModels

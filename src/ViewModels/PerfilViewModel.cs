@@ -5,7 +5,6 @@ using BelriTia.ServiceApi.Interface;
 using BelriTia.Views;
 using Xamarin.Forms;
 using Prism.Navigation;
-using BelriTia.ServiceApi.Events;
 using Prism.Events;
 using Prism.Mvvm;
 using System.IO;

@@ -30,7 +30,7 @@ namespace BelriTia.ViewModels
         }
 
         public RecuperarSenhaEnviadaViewModel(INavigationService navigationService)
-            : base(navigationService, showMenu: true)
+            : base(navigationService, showBackButton: true)
         {
             VoltarCommand = new Command(async () => await ExecuteVoltar());
         }

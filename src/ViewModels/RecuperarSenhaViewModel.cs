@@ -61,7 +61,7 @@ namespace BelriTia.ViewModels
         public Command RecuperarSenhaCommand { get; set; }
 
         public RecuperarSenhaViewModel(INavigationService navigationService, IPageDialogService pageDialogService)
-            : base(navigationService, showMenu: true)
+            : base(navigationService, showBackButton: true)
         {
             TituloNavbar = "Recuperar senha";
             _pageDialogService = pageDialogService;

@@ -7,7 +7,6 @@ namespace BelriTia.ViewModels
     using System.Threading.Tasks;
     using Prism.Navigation;
     using Prism.Services;
-    using BelriTia.Services.Interfaces;
     using BelriTia.Views;
 
     /// <summary>

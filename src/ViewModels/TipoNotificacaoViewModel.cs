@@ -11,8 +11,8 @@ namespace BelriTia.ViewModels
     using Prism.Navigation;
     using Prism.Services;
     using Rg.Plugins.Popup.Contracts;
-    using BelriTia.Services.Interfaces;
     using BelriTia.Views;
+    using Notificacao = BelriTia.Model.Notificacao;
 
     public class TipoNotificacaoViewModel : ViewModelBase
     {

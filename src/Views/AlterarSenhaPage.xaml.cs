@@ -1,5 +1,4 @@
 using System;
-using BelriTia.Validacoes;
 using BelriTia.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

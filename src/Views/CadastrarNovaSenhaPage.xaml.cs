@@ -26,7 +26,7 @@ namespace BelriTia.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
-            this.SetSafeArea();
+            SafeAreaHelper.SetSafeArea(this);
 
             // Split('=')[1] takes the text after the first '='; an argument without '=' throws,
             // and any further '=' in the value is cut off.

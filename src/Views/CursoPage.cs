@@ -18,7 +18,7 @@ namespace BelriTia.Views
         {
             base.OnAppearing();
 
-            this.SetSafeArea();
+            SafeAreaHelper.SetSafeArea(this);
         }
 
         void ListView_ItemTapped(object sender, ItemTappedEventArgs e)

@@ -1,7 +1,7 @@
 using Prism.Navigation;
 using BelriTia.CustomControls;
 using BelriTia.Helpers;
-using BelriTia.Models;
+using BelriTia.Model;
 using BelriTia.ViewModels;
 using Xamarin.Forms;
 

@@ -26,7 +26,7 @@ namespace BelriTia.Views
             (BindingContext as TelaInicialViewModel).ShowSairButton = Settings.UsuarioLogado != null;
             // Recomputed on every appearance so the calendar tile title follows the current user
             // kind.
-            App.telaInicialViewModel.TituloBotaoCalendario = Settings.ServidorTCE ? "CALENDÁRIOS" : "CALENDÁRIO\r\nDE OBRIGAÇÕES";
+            App.telaInicialViewModel.TituloBotaoCalendario = Settings.ServidorVELRELIN ? "CALENDÁRIOS" : "CALENDÁRIO\r\nDE OBRIGAÇÕES";
             SafeAreaHelper.SetSafeArea(this);
         }
     }

@@ -1,0 +1,20 @@
+using BelriTia.Helpers;
+using Xamarin.Forms;
+
+namespace BelriTia.Views
+{
+    public partial class DetalhesProtocolo : ContentPage
+    {
+        public DetalhesProtocolo()
+        {
+            InitializeComponent();
+            NavigationPage.SetHasNavigationBar(this, false);
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            SafeAreaHelper.SetSafeArea(this);
+        }
+    }
+}

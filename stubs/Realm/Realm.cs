@@ -1,5 +1,5 @@
 // Stand-in for Realm: objects kept per type by primary key, queried with LINQ, written in transactions
-// and saved to a JSON file in the app's personal folder, so they survive a restart of the app.
+// and saved to a JSON file in the app's data folder, so they survive a restart of the app.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -74,7 +74,7 @@ namespace Realms
         }
 
         public static Realm GetInstance(string databasePath = null) =>
-            new Realm(databasePath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "default.realm"));
+            new Realm(databasePath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "default.realm"));
 
         public Transaction BeginWrite() => new Transaction(this, Texto());
 

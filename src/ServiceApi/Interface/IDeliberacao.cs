@@ -15,7 +15,7 @@ namespace BelriTia.ServiceApi.Interface
         /// </summary>
         /// <param name="IdProcesso">Identificador do processo</param>
         /// <returns>Lista de deliberações processuais</returns>
-        [Get("/Consulta?IdProcesso={IdProcesso}")]
+        [Get("/ListarDeliberacoes/?IdProcesso={IdProcesso}")]
         [Headers("Authorization: Bearer")]
         Task<ICollection<Deliberacao>> GetDeliberacoes(long IdProcesso);
     }

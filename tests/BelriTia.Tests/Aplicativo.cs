@@ -1,0 +1,108 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Aparelho;
+using Api;
+using BelriTia.Helpers;
+using BelriTia.ServiceApi;
+using BelriTia.ViewModels;
+using BelriTia.Views;
+using Xamarin.Forms;
+using Xunit;
+
+namespace BelriTia.Tests
+{
+    [CollectionDefinition("App", DisableParallelization = true)]
+    public class ColecaoApp
+    {
+    }
+
+    /// <summary>
+    /// The app as a person meets it: a new API stand-in on 127.0.0.1, the phone stand-in with an empty
+    /// data folder, and App started on it. Each test begins from a new installation.
+    /// </summary>
+    public abstract class Aplicativo : IAsyncLifetime
+    {
+        public const string CpfCidadao = "529.982.247-25";
+        public const string SenhaCidadao = "Cidadao@2024";
+        public const string CpfServidor = "111.444.777-35";
+        public const string SenhaServidor = "Servidor@2024";
+
+        protected Servidor Servidor { get; private set; }
+
+        public async Task InitializeAsync()
+        {
+            var pasta = Path.Combine(Path.GetTempPath(), "belritia-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(pasta);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", pasta);
+
+            Servidor = Servidor.Criar(new[] { "--urls", "http://127.0.0.1:0" });
+            await Servidor.App.StartAsync();
+            Endpoints.BaseUrl = Servidor.Endereco;
+
+            Telefone.Iniciar();
+            while (Telefone.Toques.TryDequeue(out _)) { }
+            await Reabrir();
+        }
+
+        public async Task DisposeAsync()
+        {
+            await Servidor.App.StopAsync();
+            await Telefone.Executar(() => Settings.UsuarioLogado = null);
+        }
+
+        /// <summary>Starts the app again on the same phone, as after closing it.</summary>
+        protected async Task Reabrir()
+        {
+            await Telefone.Executar(() =>
+            {
+                Settings.UsuarioLogado = null;
+                new App();
+            });
+            await Telefone.Aguardar(() => PaginaAtualSincrona() is TelaInicial);
+        }
+
+        protected static TabbedPage Abas => (TabbedPage)((NavigationPage)Application.Current.MainPage).RootPage;
+
+        protected static Page PaginaAtualSincrona()
+        {
+            Page pagina = Application.Current.MainPage;
+            pagina = pagina.Navigation.ModalStack.LastOrDefault() ?? pagina;
+            while (pagina is NavigationPage || pagina is TabbedPage)
+                pagina = pagina is NavigationPage n ? n.CurrentPage : ((TabbedPage)pagina).CurrentPage;
+            return pagina;
+        }
+
+        /// <summary>Waits for a page of the type on top of the screen and gives its view model.</summary>
+        protected static async Task<TViewModel> Tela<TPagina, TViewModel>() where TPagina : Page
+        {
+            await Telefone.Aguardar(() => PaginaAtualSincrona() is TPagina);
+            return await Telefone.Executar(() => (TViewModel)PaginaAtualSincrona().BindingContext);
+        }
+
+        protected static Task Executar(Command comando) => Telefone.Executar(() => comando.Execute(null));
+
+        protected static Task Voltar() => Telefone.Executar(async () =>
+        {
+            if (Application.Current.MainPage.Navigation.ModalStack.Count > 0)
+                await Application.Current.MainPage.Navigation.PopModalAsync();
+            else
+                await Application.Current.MainPage.Navigation.PopAsync();
+        });
+
+        /// <summary>Logs in through the Login tab as the person does and waits for the session.</summary>
+        protected async Task Entrar(string cpf, string senha)
+        {
+            var login = await Telefone.Executar(() => App.loginViewModel);
+            await Telefone.Executar(() =>
+            {
+                login.Login = cpf;
+                login.Senha = senha;
+                login.HabilitaBotao();
+            });
+            await Executar(login.EntrarCommand);
+            await Telefone.Aguardar(() => Settings.UsuarioLogado != null && Abas.Children[2].Title == "Notificações");
+        }
+    }
+}

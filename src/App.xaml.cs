@@ -55,7 +55,8 @@ namespace BelriTia
 
         /// <summary>
         /// Client of the API at Endpoints.BaseUrl. Every Refit method declares a bare
-        /// "Authorization: Bearer" header; the handler fills it with the stored token.
+        /// "Authorization: Bearer" header, which hides DefaultRequestHeaders.Authorization; the
+        /// handler fills it with that header's token or, without one, with the stored token.
         /// </summary>
         public static void InitHttpClient()
         {
@@ -69,7 +70,7 @@ namespace BelriTia
         {
             protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
             {
-                var token = Settings.UserToken;
+                var token = httpClient?.DefaultRequestHeaders.Authorization?.Parameter ?? Settings.UserToken;
                 if (request.Headers.Authorization?.Scheme == "Bearer" && string.IsNullOrEmpty(request.Headers.Authorization.Parameter) && token != null)
                 {
                     request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);

@@ -101,7 +101,7 @@ namespace BelriTia.ViewModels
                 Type tipoPagina = null;
                 if (Settings.Path == "AlterarSenha")
                 {
-                    tipoPagina = typeof(AlterarSenhaPage);
+                    tipoPagina = typeof(CadastrarNovaSenhaPage);
                 }
                 if (tipoPagina != null)
                 {
@@ -110,7 +110,7 @@ namespace BelriTia.ViewModels
                     {
                         queryParams = Settings.QueryString.Split('&');
                     }
-                    AbrirPage(queryParams, tipoPagina, false);
+                    Device.BeginInvokeOnMainThread(() => AbrirPage(queryParams, tipoPagina, false));
                 }
                 //Limpar dados
                 Settings.Path = null;

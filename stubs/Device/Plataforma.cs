@@ -105,6 +105,9 @@ namespace Aparelho
             return paginas;
         }
 
+        /// <summary>Set by a renderer once a page has a native view; alerts wait for it.</summary>
+        private static readonly PropertyInfo Renderizada = typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+
         private void AtualizarPaginas()
         {
             var visiveis = PaginasVisiveis();
@@ -115,7 +118,10 @@ namespace Aparelho
             foreach (var pagina in anteriores.Except(visiveis).Reverse())
                 pagina.SendDisappearing();
             foreach (var pagina in visiveis.Except(anteriores))
+            {
+                Renderizada.SetValue(pagina, true);
                 pagina.SendAppearing();
+            }
         }
 
         public bool IsInvokeRequired => Thread.CurrentThread != _thread;

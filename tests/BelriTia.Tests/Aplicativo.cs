@@ -60,7 +60,6 @@ namespace BelriTia.Tests
                 Settings.UsuarioLogado = null;
                 new App();
             });
-            await Telefone.Aguardar(() => PaginaAtualSincrona() is TelaInicial);
         }
 
         protected static TabbedPage Abas => (TabbedPage)((NavigationPage)Application.Current.MainPage).RootPage;
@@ -77,7 +76,14 @@ namespace BelriTia.Tests
         /// <summary>Waits for a page of the type on top of the screen and gives its view model.</summary>
         protected static async Task<TViewModel> Tela<TPagina, TViewModel>() where TPagina : Page
         {
-            await Telefone.Aguardar(() => PaginaAtualSincrona() is TPagina);
+            try
+            {
+                await Telefone.Aguardar(() => PaginaAtualSincrona() is TPagina);
+            }
+            catch (TimeoutException e)
+            {
+                throw new TimeoutException($"Esperava {typeof(TPagina).Name}, a tela mostra {(await Telefone.PaginaAtual()).GetType().Name}. {e.Message}");
+            }
             return await Telefone.Executar(() => (TViewModel)PaginaAtualSincrona().BindingContext);
         }
 
@@ -90,6 +96,27 @@ namespace BelriTia.Tests
             else
                 await Application.Current.MainPage.Navigation.PopAsync();
         });
+
+        /// <summary>Waits for an alert or action sheet whose title or message holds the text.</summary>
+        protected static async Task<Dialogo> Dialogo(string texto)
+        {
+            Dialogo dialogo = null;
+            try
+            {
+                await Telefone.Aguardar(() =>
+                {
+                    lock (Telefone.Dialogos)
+                        dialogo = Telefone.Dialogos.LastOrDefault(x => (x.Titulo + " " + x.Mensagem).Contains(texto));
+                    return dialogo != null;
+                });
+            }
+            catch (TimeoutException)
+            {
+                lock (Telefone.Dialogos)
+                    throw new TimeoutException($"Nenhum alerta com \"{texto}\"; alertas: " + string.Join(" | ", Telefone.Dialogos.Select(x => x.Titulo + ": " + x.Mensagem)));
+            }
+            return dialogo;
+        }
 
         /// <summary>Logs in through the Login tab as the person does and waits for the session.</summary>
         protected async Task Entrar(string cpf, string senha)

@@ -41,3 +41,44 @@ namespace BelriTia.Tests
         }
     }
 }
+
+namespace BelriTia.Tests
+{
+    using System;
+    using System.Net;
+    using System.Net.Http;
+    using System.Text;
+    using System.Threading.Tasks;
+    using BelriTia.Helpers;
+    using Refit;
+    using Xunit;
+
+    public class ApiExceptionHelperTests
+    {
+        private static async Task<AggregateException> Falha(HttpStatusCode status, string corpo)
+        {
+            var pedido = new HttpRequestMessage(HttpMethod.Post, "http://127.0.0.1/Registrar");
+            var resposta = new HttpResponseMessage(status) { Content = new StringContent(corpo, Encoding.UTF8, "application/json"), RequestMessage = pedido };
+            return new AggregateException(await ApiException.Create(pedido, HttpMethod.Post, resposta, new RefitSettings()));
+        }
+
+        [Fact]
+        public async Task Le_o_codigo_e_a_mensagem_do_corpo_do_erro()
+        {
+            var erro = await Falha(HttpStatusCode.BadRequest, "\"{\\\"Code\\\":\\\"existe\\\",\\\"Message\\\":\\\"Este CPF já possui cadastro.\\\"}\"");
+            Assert.Equal("Este CPF já possui cadastro.", ApiExceptionHelper.GetException(erro, out HttpStatusCode status, out string codigo, out _));
+            Assert.Equal(HttpStatusCode.BadRequest, status);
+            Assert.Equal("existe", codigo);
+        }
+
+        [Theory]
+        [InlineData(HttpStatusCode.InternalServerError, "\"{\\\"Code\\\":\\\"x\\\",\\\"Message\\\":\\\"interno\\\"}\"")]
+        [InlineData(HttpStatusCode.BadRequest, "<html>erro</html>")]
+        public async Task Erro_500_ou_corpo_ilegivel_fica_com_a_mensagem_geral(HttpStatusCode statusHttp, string corpo)
+        {
+            var erro = await Falha(statusHttp, corpo);
+            Assert.Equal(erro.Message, ApiExceptionHelper.GetException(erro, out HttpStatusCode status));
+            Assert.Equal(HttpStatusCode.InternalServerError, status);
+        }
+    }
+}

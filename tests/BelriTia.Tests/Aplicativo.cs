@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -9,6 +11,7 @@ using BelriTia.ServiceApi;
 using BelriTia.ViewModels;
 using BelriTia.Views;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 
 namespace BelriTia.Tests
@@ -86,6 +89,23 @@ namespace BelriTia.Tests
             }
             return await Telefone.Executar(() => (TViewModel)PaginaAtualSincrona().BindingContext);
         }
+
+        private static IEnumerable<Element> Descendentes(Element elemento) =>
+            ((IElementController)elemento).LogicalChildren.SelectMany(x => new[] { x }.Concat(Descendentes(x)));
+
+        /// <summary>The list on the screen (the n-th when the page has several).</summary>
+        protected static ListView Lista(int n = 0) => Descendentes(PaginaAtualSincrona()).OfType<ListView>().ElementAt(n);
+
+        /// <summary>Taps a row of the list on the screen, as the list's renderer reports it.</summary>
+        protected static Task TocarItem(int indice, int lista = 0) => Telefone.Executar(() => Lista(lista).NotifyRowTapped(indice, null));
+
+        /// <summary>Scrolls the list on the screen to its last row.</summary>
+        protected static Task RolarAteOFim() => Telefone.Executar(() =>
+        {
+            var lista = Lista();
+            var itens = (IList)lista.ItemsSource;
+            lista.SendCellAppearing(((ITemplatedItemsView<Cell>)lista).TemplatedItems[itens.Count - 1]);
+        });
 
         protected static Task Executar(Command comando) => Telefone.Executar(() => comando.Execute(null));
 

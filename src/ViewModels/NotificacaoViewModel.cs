@@ -215,6 +215,8 @@ namespace BelriTia.ViewModels
                             }
 
                             Notificacoes = new ObservableCollection<Notificacao>(resultados);
+                            NoRecords = Notificacoes.Count == 0;
+                            MarcarNotificacoesLidas();
                             IsBusy = false;
                         });
                     });
@@ -245,8 +247,7 @@ namespace BelriTia.ViewModels
                     }
                 }
 
-                // In the ids branch this runs before the server reply arrives, while Notificacoes
-                // may still be null or hold the previous list.
+                // The ids branch marks its list as read once the server has answered.
                 MarcarNotificacoesLidas();
             }
             catch (Exception e)
@@ -254,8 +255,7 @@ namespace BelriTia.ViewModels
             }
             finally
             {
-                // Set from the list as it stands, which in the ids branch is usually before the
-                // request has finished.
+                // In the ids branch this is set again once the server has answered.
                 NoRecords = (Notificacoes == null || Notificacoes.Count == 0);
             }
         }

@@ -67,11 +67,14 @@ namespace Prism.Ioc
             _registros.TryGetValue(type, out var fabrica) ? fabrica(page) : Criar(type, page);
 
         /// <summary>
-        /// Uses the public constructor with the most parameters; a params string[] gets an empty array.
+        /// Uses the public constructor with the most parameters that the container can resolve; a
+        /// params string[] gets an empty array.
         /// </summary>
         private object Criar(Type type, Page page)
         {
-            var construtor = type.GetConstructors().OrderByDescending(x => x.GetParameters().Length).First();
+            var construtor = type.GetConstructors()
+                .Where(c => c.GetParameters().All(p => p.ParameterType == typeof(string[]) || _registros.ContainsKey(p.ParameterType)))
+                .OrderByDescending(x => x.GetParameters().Length).First();
             var argumentos = construtor.GetParameters()
                 .Select(p => p.ParameterType == typeof(string[]) ? new string[0] : Resolve(p.ParameterType, page))
                 .ToArray();

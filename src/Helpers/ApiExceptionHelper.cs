@@ -63,7 +63,8 @@ namespace BelriTia.Helpers
                         }
                     }
                     else if (exception.GetType().Name == "UnknownHostException" ||
-                             exception.GetType().Name == "WebException")
+                             exception.GetType().Name == "WebException" ||
+                             exception is ApiRequestException)
                     {
                         statusCode = HttpStatusCode.GatewayTimeout;
                         return "Serviço inacessível.\r\nVerifique sua conexão com a Internet.";

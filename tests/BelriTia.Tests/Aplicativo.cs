@@ -114,7 +114,7 @@ namespace BelriTia.Tests
             if (Application.Current.MainPage.Navigation.ModalStack.Count > 0)
                 await Application.Current.MainPage.Navigation.PopModalAsync();
             else
-                await Application.Current.MainPage.Navigation.PopAsync();
+                await PaginaAtualSincrona().Navigation.PopAsync();
         });
 
         /// <summary>Waits for an alert or action sheet whose title or message holds the text.</summary>

@@ -82,3 +82,26 @@ namespace BelriTia.Tests
         }
     }
 }
+
+namespace BelriTia.Tests
+{
+    using BelriTia.Model;
+    using Xunit;
+
+    public class SessaoTests
+    {
+        [Theory]
+        [InlineData(null, null, null, null, false, false)]
+        [InlineData("v1", null, null, null, true, true)]
+        [InlineData(null, "p.pdf", null, null, false, true)]
+        [InlineData(null, null, null, "a.pdf", false, true)]
+        public void Sessao_existe_quando_tem_video_pauta_deliberacoes_ou_ata(string video, string pauta, string deliberacoes, string ata, bool temVideo, bool existe)
+        {
+            var sessao = new Sessao { VideoId = video, Pauta = pauta, Deliberacoes = deliberacoes, Ata = ata, Virtual = true };
+            Assert.Equal(existe, sessao.ExisteSessao);
+            Assert.Equal(temVideo, sessao.IframeUrlAoVivo?.Contains("videoId: '" + video + "'") ?? false);
+            Assert.Equal("VIRTUAL", sessao.StrAoVivo);
+            Assert.Equal(existe ? Xamarin.Forms.Color.White : Xamarin.Forms.Color.FromHex("F7F7F7"), sessao.FundoExisteSessao);
+        }
+    }
+}

@@ -1,4 +1,4 @@
-// The phone's part: points the app at the API named by BELRITIA_API_URL, starts the stand-in phone,
+// The phone's part: points the app (and its "Local" server) at the API named by BELRITIA_API_URL, starts the stand-in phone,
 // opens the app and prints its tabs and the page shown, until Enter is pressed. Like a phone opened
 // from a link, BELRITIA_PATH and BELRITIA_QUERY give Settings.Path and Settings.QueryString.
 using System;
@@ -15,6 +15,7 @@ if (string.IsNullOrEmpty(url))
     Console.Error.WriteLine("Defina BELRITIA_API_URL com o endereço da API (ex.: http://127.0.0.1:5080).");
     return 1;
 }
+Endpoints.ListaBaseUrl[Endpoints.LOCAL] = url;
 Endpoints.BaseUrl = url;
 Settings.Path = Environment.GetEnvironmentVariable("BELRITIA_PATH");
 Settings.QueryString = Environment.GetEnvironmentVariable("BELRITIA_QUERY");

@@ -42,6 +42,7 @@ namespace BelriTia.Tests
 
             Servidor = Servidor.Criar(new[] { "--urls", "http://127.0.0.1:0" });
             await Servidor.App.StartAsync();
+            Endpoints.ListaBaseUrl[Endpoints.LOCAL] = Servidor.Endereco;
             Endpoints.BaseUrl = Servidor.Endereco;
 
             Telefone.Iniciar();

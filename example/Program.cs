@@ -1,7 +1,10 @@
-// The phone's part: points the app (and its "Local" server) at the API named by BELRITIA_API_URL, starts the stand-in phone,
-// opens the app and prints its tabs and the page shown, until Enter is pressed. Like a phone opened
-// from a link, BELRITIA_PATH and BELRITIA_QUERY give Settings.Path and Settings.QueryString.
+// The phone's part: points the app (and its "Local" server) at the API named by BELRITIA_API_URL,
+// starts the stand-in phone, opens the app and prints its tabs and the page shown, until Enter is
+// pressed. Like a phone opened from a link or a push, BELRITIA_PATH and BELRITIA_QUERY give
+// Settings.Path and Settings.QueryString, and BELRITIA_PUSH (notification ids, comma separated) the
+// push's keys, which the platform hands to the side menu.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Aparelho;
 using BelriTia;
@@ -24,6 +27,18 @@ Telefone.Iniciar();
 await Telefone.Executar(() => new App());
 await Telefone.Aguardar(() => Application.Current.MainPage != null);
 await System.Threading.Tasks.Task.Delay(1000);
+
+var push = Environment.GetEnvironmentVariable("BELRITIA_PUSH");
+if (!string.IsNullOrEmpty(push))
+{
+    await Telefone.Executar(() =>
+    {
+        foreach (var id in push.Split(','))
+            Settings.AndroidIntentKeys.Add(new KeyValuePair<string, string>("tipo_notificacao", id.Trim()));
+        App.menuLateralViewModel.AbrirCentralNotificacoes();
+    });
+    await System.Threading.Tasks.Task.Delay(1000);
+}
 
 await Telefone.Executar(() =>
 {

@@ -132,7 +132,8 @@ namespace Prism.Navigation
             var anterior = PaginasVisiveis();
             while (Raiz.ModalStack.Count > 0)
                 await Raiz.PopModalAsync();
-            if (Application.Current.MainPage is NavigationPage navegacao)
+            NavigationPage navegacao;
+            while ((navegacao = PaginasVisiveis().OfType<NavigationPage>().FirstOrDefault(x => x.CurrentPage != x.RootPage)) != null)
                 await navegacao.PopToRootAsync();
 
             Avisar(anterior, vm => vm.OnNavigatedFrom(parameters));

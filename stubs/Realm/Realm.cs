@@ -54,7 +54,7 @@ namespace Realms
         /// </summary>
         public void Dispose()
         {
-            if (!_fechada)
+            if (!_fechada && _realm.Texto() != _copia)
                 _realm.Carregar(_copia);
             _fechada = true;
         }
@@ -129,7 +129,7 @@ namespace Realms
         private static PropertyInfo Chave(Type tipo) =>
             tipo.GetProperties().FirstOrDefault(x => x.GetCustomAttribute<PrimaryKeyAttribute>() != null);
 
-        private string Texto() =>
+        internal string Texto() =>
             JsonConvert.SerializeObject(_objetos.ToDictionary(x => x.Key.AssemblyQualifiedName, x => x.Value));
 
         internal void Salvar() => File.WriteAllText(DatabasePath, Texto());

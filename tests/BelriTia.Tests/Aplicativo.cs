@@ -34,11 +34,13 @@ namespace BelriTia.Tests
 
         protected Servidor Servidor { get; private set; }
 
+        private string _pastaDados;
+
         public async Task InitializeAsync()
         {
-            var pasta = Path.Combine(Path.GetTempPath(), "belritia-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(pasta);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", pasta);
+            _pastaDados = Path.Combine(Path.GetTempPath(), "belritia-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_pastaDados);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", _pastaDados);
 
             Servidor = Servidor.Criar(new[] { "--urls", "http://127.0.0.1:0" });
             await Servidor.App.StartAsync();
@@ -54,6 +56,7 @@ namespace BelriTia.Tests
         {
             await Servidor.App.StopAsync();
             await Telefone.Executar(() => Settings.UsuarioLogado = null);
+            Directory.Delete(_pastaDados, true);
         }
 
         /// <summary>Starts the app again on the same phone, as after closing it.</summary>

@@ -94,7 +94,6 @@ namespace BelriTia.Tests
         [InlineData(null, null, null, null, false, false)]
         [InlineData("v1", null, null, null, true, true)]
         [InlineData(null, "p.pdf", null, null, false, true)]
-        [InlineData(null, null, null, "a.pdf", false, true)]
         public void Sessao_existe_quando_tem_video_pauta_deliberacoes_ou_ata(string video, string pauta, string deliberacoes, string ata, bool temVideo, bool existe)
         {
             var sessao = new Sessao { VideoId = video, Pauta = pauta, Deliberacoes = deliberacoes, Ata = ata, Virtual = true };

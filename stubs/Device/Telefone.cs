@@ -109,8 +109,10 @@ namespace Aparelho
             }
         }
 
-        /// <summary>The page on top of the screen.</summary>
-        public static Task<Page> PaginaAtual() => Executar(() => Plataforma.PaginasVisiveis().LastOrDefault());
+        /// <summary>The page on top of the screen, read on the main thread.</summary>
+        public static Page PaginaNoTopo() => Plataforma.PaginasVisiveis().LastOrDefault();
+
+        public static Task<Page> PaginaAtual() => Executar(PaginaNoTopo);
 
         /// <summary>Token and last CPF kept in a preferences file in the phone's data folder.</summary>
         private class Preferencias : IUtil

@@ -71,14 +71,7 @@ namespace BelriTia.Tests
 
         protected static TabbedPage Abas => (TabbedPage)((NavigationPage)Application.Current.MainPage).RootPage;
 
-        protected static Page PaginaAtualSincrona()
-        {
-            Page pagina = Application.Current.MainPage;
-            pagina = pagina.Navigation.ModalStack.LastOrDefault() ?? pagina;
-            while (pagina is NavigationPage || pagina is TabbedPage)
-                pagina = pagina is NavigationPage n ? n.CurrentPage : ((TabbedPage)pagina).CurrentPage;
-            return pagina;
-        }
+        protected static Page PaginaAtualSincrona() => Telefone.PaginaNoTopo();
 
         /// <summary>Waits for a page of the type on top of the screen and gives its view model.</summary>
         protected static async Task<TViewModel> Tela<TPagina, TViewModel>() where TPagina : Page

@@ -54,9 +54,9 @@ namespace BelriTia
         }
 
         /// <summary>
-        /// Client of the API at Endpoints.BaseUrl. Every Refit method declares a bare
-        /// "Authorization: Bearer" header, which hides DefaultRequestHeaders.Authorization; the
-        /// handler fills it with that header's token or, without one, with the stored token.
+        /// Client of the API at Endpoints.BaseUrl, with the stored token's header when there is one.
+        /// Every Refit method declares a bare "Authorization: Bearer" header, which hides
+        /// DefaultRequestHeaders.Authorization; the handler fills it with that header's token.
         /// </summary>
         public static void InitHttpClient()
         {
@@ -64,13 +64,15 @@ namespace BelriTia
             {
                 BaseAddress = new Uri(Endpoints.BaseUrl)
             };
+            if (Settings.UserToken != null)
+                httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Settings.UserToken);
         }
 
         private class AutorizacaoHandler : DelegatingHandler
         {
             protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
             {
-                var token = httpClient?.DefaultRequestHeaders.Authorization?.Parameter ?? Settings.UserToken;
+                var token = httpClient?.DefaultRequestHeaders.Authorization?.Parameter;
                 if (request.Headers.Authorization?.Scheme == "Bearer" && string.IsNullOrEmpty(request.Headers.Authorization.Parameter) && token != null)
                 {
                     request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);

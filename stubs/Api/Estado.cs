@@ -61,14 +61,18 @@ namespace Api
             return token;
         }
 
-        public bool Registrar(Conta conta)
+        /// <summary>A new account for a person of the CPF registry (Pessoas), under the registry's name.</summary>
+        public IResult Registrar(Conta conta)
         {
             if (UsuarioPorCpf(conta.Cpf) != null)
-                return false;
+                return Servidor.Erro(400, "existe", "Este CPF já possui cadastro.");
+            var pessoa = Dados["Pessoas"].AsArray().FirstOrDefault(x => Digitos((string)x["Cpf"]) == Digitos(conta.Cpf));
+            if (pessoa == null)
+                return Servidor.Erro(400, "cpfnaoencontrado", "CPF não encontrado no cadastro de pessoas.");
             Usuarios.Add(new JsonObject
             {
                 ["Id"] = Usuarios.Max(x => (long)x["Id"]) + 1,
-                ["NomeCompleto"] = null,
+                ["NomeCompleto"] = (string)pessoa["NomeCompleto"],
                 ["Cpf"] = conta.Cpf,
                 ["Email"] = conta.Email,
                 ["NomeMae"] = conta.NomeMae,
@@ -80,7 +84,7 @@ namespace Api
                 ["Notificacoes"] = new JsonArray(),
                 ["Acompanhamentos"] = new JsonObject()
             });
-            return true;
+            return Results.Ok();
         }
 
         /// <summary>Sends the reset e-mail (printed on the console) when CPF and e-mail match.</summary>

@@ -51,7 +51,7 @@ namespace Api
             return servidor;
         }
 
-        private static IResult Erro(int status, string code, string mensagem) =>
+        internal static IResult Erro(int status, string code, string mensagem) =>
             Results.Json(JsonSerializer.Serialize(new { Code = code, Message = mensagem, ExceptionType = "NegocioException" }), statusCode: status);
 
         internal static IResult NaoEncontrado(string mensagem) => Erro(404, "inexistente", mensagem);
@@ -97,8 +97,7 @@ namespace Api
                 e.RecuperarSenha(cpf, email) ? Results.Ok() : Erro(400, "invalido", "CPF e e-mail não conferem com um cadastro."));
             app.MapPost("/CadastrarNovaSenha", (string token, string senha) =>
                 e.CadastrarNovaSenha(token, senha) ? Results.Ok() : Erro(400, "invalido", "O link de recuperação de senha é inválido ou já foi usado."));
-            app.MapPost("/Registrar", (Conta conta) =>
-                e.Registrar(conta) ? Results.Ok() : Erro(400, "existe", "Este CPF já possui cadastro."));
+            app.MapPost("/Registrar", (Conta conta) => e.Registrar(conta));
             app.MapGet("/ObterIdentidadeFuncional", (HttpRequest r) =>
             {
                 if (!(e.Usuario(Token(r)) is JsonObject u))

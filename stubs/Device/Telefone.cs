@@ -1,10 +1,11 @@
-// Stand-in for the phone the app runs on: starts the platform, answers alerts and action sheets with
+// Stand-in for the phone the app runs on, set to pt-BR: starts the platform, answers alerts and action sheets with
 // the taps a caller queued (the cancel button when none is queued), records links, toasts and
 // cancelled pushes, holds what the camera sees, and registers the platform implementations of the
 // app's DependencyService interfaces.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -44,6 +45,8 @@ namespace Aparelho
         {
             if (_plataforma != null)
                 return;
+            // A Brazilian phone: dates and numbers are read and shown in pt-BR on every thread.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("pt-BR");
             _plataforma = new Plataforma();
             Device.PlatformServices = _plataforma;
             Device.Info = new Tela();

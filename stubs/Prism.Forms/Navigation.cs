@@ -1,5 +1,7 @@
 // Stand-in for Prism.Navigation: parameters, the view model callbacks and a navigation service bound to
 // one page that pushes registered pages by name and goes back through stacks, modals and popups.
+// As on a phone, the page shown gets Appearing while the push or pop runs, before its view model
+// is told OnNavigatedTo: the navigation yields to the main thread once the page is on screen.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -105,6 +107,7 @@ namespace Prism.Navigation
                 await Raiz.PushModalAsync(pagina, animated);
             else
                 await _page.Navigation.PushAsync(pagina, animated);
+            await Task.Yield();
 
             Avisar(anterior, vm => vm.OnNavigatedFrom(parameters));
             Avisar(PaginasVisiveis(), vm => vm.OnNavigatedTo(parameters));
@@ -120,6 +123,7 @@ namespace Prism.Navigation
                 await Raiz.PopModalAsync();
             else
                 await _page.Navigation.PopAsync();
+            await Task.Yield();
 
             (_page.BindingContext as INavigatedAware)?.OnNavigatedFrom(parameters);
             (_page.BindingContext as IDestructible)?.Destroy();
@@ -135,6 +139,7 @@ namespace Prism.Navigation
             NavigationPage navegacao;
             while ((navegacao = PaginasVisiveis().OfType<NavigationPage>().FirstOrDefault(x => x.CurrentPage != x.RootPage)) != null)
                 await navegacao.PopToRootAsync();
+            await Task.Yield();
 
             Avisar(anterior, vm => vm.OnNavigatedFrom(parameters));
             Avisar(PaginasVisiveis(), vm => vm.OnNavigatedTo(parameters));

@@ -93,6 +93,9 @@ namespace BelriTia.Tests
         /// <summary>The list on the screen (the n-th when the page has several).</summary>
         protected static ListView Lista(int n = 0) => Descendentes(PaginaAtualSincrona()).OfType<ListView>().ElementAt(n);
 
+        /// <summary>The button with the text on the screen.</summary>
+        protected static Button Botao(string texto) => Descendentes(PaginaAtualSincrona()).OfType<Button>().First(x => x.Text == texto);
+
         /// <summary>Taps a row of the list on the screen, as the list's renderer reports it.</summary>
         protected static Task TocarItem(int indice, int lista = 0) => Telefone.Executar(() => Lista(lista).NotifyRowTapped(indice, null));
 

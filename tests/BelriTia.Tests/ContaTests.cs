@@ -57,6 +57,8 @@ namespace BelriTia.Tests
         public async Task J03_sair_encerra_a_sessao()
         {
             await Entrar(CpfCidadao, SenhaCidadao);
+            await Reabrir();
+            await Telefone.Aguardar(() => Settings.UsuarioLogado != null && Abas.Children[2].Title == "Notificações");
             var inicio = await Telefone.Executar(() => App.telaInicialViewModel);
 
             Telefone.Toques.Enqueue("Não");
@@ -98,11 +100,25 @@ namespace BelriTia.Tests
             Assert.True(await Telefone.Executar(() => cadastro.BotaoHabilitado));
             Assert.Equal(Color.Green, await Telefone.Executar(() => PaginaAtualSincrona().FindByName<ProgressBar>("ForcaSenha").ProgressColor));
 
+            await Telefone.Executar(() => cadastro.Cpf = "123.456.789-09");
+            await Executar(cadastro.CadastrarCommand);
+            await Dialogo("CPF não encontrado no cadastro de pessoas");
+
+            await Telefone.Executar(() => cadastro.Cpf = "390.533.447-05");
             await Executar(cadastro.CadastrarCommand);
             var sucesso = await Tela<CadastroComSucesso, CadastroComSucessoViewModel>();
-            Assert.Contains(Servidor.Estado.Dados["Usuarios"].AsArray(), x => (string)x["Cpf"] == "390.533.447-05");
+            var novo = Servidor.Estado.Dados["Usuarios"].AsArray().Single(x => (string)x["Cpf"] == "390.533.447-05");
+            Assert.Equal("1985-04-12T00:00:00", (string)novo["DataNascimento"]);
             await Executar(sucesso.VoltarCommand);
             await Tela<Login, LoginViewModel>();
+
+            await Entrar("390.533.447-05", "Abcdef1!");
+            await Telefone.Executar(() => Abas.CurrentPage = Abas.Children[0]);
+            await Telefone.Aguardar(() => App.menuLateralViewModel.UserNomeCompleto == "Carlos Eduardo Ramos");
+            Telefone.Toques.Enqueue("Sim");
+            await Executar(await Telefone.Executar(() => App.telaInicialViewModel.SairCommand));
+            await Telefone.Aguardar(() => Settings.UsuarioLogado == null && Abas.Children[2].Title == "Login");
+            login = await AbaLogin();
 
             await Executar(login.CadastrarCommand);
             cadastro = await Tela<Cadastro, CadastroViewModel>();
@@ -110,7 +126,7 @@ namespace BelriTia.Tests
             {
                 cadastro.Cpf = CpfCidadao;
                 cadastro.MaeDesconhecida = true;
-                cadastro.Nascimento = "12/04/1985";
+                cadastro.Nascimento = "25/04/1990";
                 cadastro.Email = "maria.souza@exemplo.com.br";
                 cadastro.Senha = "Abcdef1!";
             });
@@ -118,7 +134,7 @@ namespace BelriTia.Tests
             await Executar(cadastro.CadastrarCommand);
             Assert.Equal(new[] { "Fazer o logon", "Recuperar a senha", "Cancelar" }, (await Dialogo("Este CPF já possui cadastro")).Botoes);
             await Tela<Login, LoginViewModel>();
-            Assert.Equal(CpfCidadao, await Telefone.Executar(() => login.Login));
+            await Telefone.Aguardar(() => login.Login == CpfCidadao);
         }
 
         [Fact]
@@ -129,9 +145,12 @@ namespace BelriTia.Tests
             var recuperar = await Tela<RecuperarSenha, RecuperarSenhaViewModel>();
             await Telefone.Executar(() =>
             {
-                recuperar.Cpf = CpfCidadao;
+                recuperar.Cpf = "111.111.111-11";
                 recuperar.Email = "outro@exemplo.com.br";
             });
+            Assert.False(await Telefone.Executar(() => Botao("Recuperar senha").IsEnabled));
+            await Telefone.Executar(() => recuperar.Cpf = CpfCidadao);
+            Assert.True(await Telefone.Executar(() => Botao("Recuperar senha").IsEnabled));
             await Executar(recuperar.RecuperarSenhaCommand);
             await Dialogo("CPF e e-mail não conferem");
 
@@ -167,6 +186,12 @@ namespace BelriTia.Tests
             await Entrar(CpfCidadao, SenhaCidadao);
             await Executar((await Perfil()).AlterarSenhaCommand);
             var alterar = await Tela<AlterarSenhaPage, AlterarSenhaViewModel>();
+            await Telefone.Executar(() =>
+            {
+                alterar.SenhaAtual = SenhaCidadao;
+                alterar.Senha = "abc";
+            });
+            Assert.False(await Telefone.Executar(() => Botao("Alterar").IsEnabled));
 
             await Telefone.Executar(() =>
             {

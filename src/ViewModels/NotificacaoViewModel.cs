@@ -245,10 +245,14 @@ namespace BelriTia.ViewModels
                         }
 
                     }
-                }
 
-                // The ids branch marks its list as read once the server has answered.
-                MarcarNotificacoesLidas();
+                    // Older stored notifications of the type remain beyond this batch.
+                    EndRecords = App.realmDB.All<Notificacao>().Count(x => x.IdTipoNotificacao == idTipoNotificacao) <= skip + novosResultados.Count;
+                    CarregarAnterioresVisible = !EndRecords;
+
+                    // The ids branch marks its list as read once the server has answered.
+                    MarcarNotificacoesLidas();
+                }
             }
             catch (Exception e)
             {

@@ -91,10 +91,8 @@ namespace BelriTia.ViewModels
                                 App.realmDB.RemoveRange(notificacoesAllByIDRemove);
                                 trans.Commit();
                             }
-                            // Only read notifications are removed, so this subtracts from the same
-                            // total that LoadData builds from unread ones. For example, 5 stored
-                            // with 3 read gives 3 removed, 2 kept, and the row stays.
-                            App.TotalNotificacoes -= total;
+                            // Only read notifications are removed, so the unread total stays as
+                            // it is.
                             // The type's row is removed only when every notification of it was
                             // read. With unread ones left, the row stays and shows the same unread
                             // count.
@@ -121,8 +119,7 @@ namespace BelriTia.ViewModels
                 // The list is materialised once, newest first, and every later count and group
                 // works on this copy rather than querying Realm again.
                 var all_notificacoes = App.realmDB.All<Notificacao>().OrderByDescending(x => x.DataCriacao).ToList();
-                // The global unread count is reset here from the stored notifications, while
-                // deletions only subtract from it.
+                // The global unread count is reset here from the stored notifications.
                 App.TotalNotificacoes = all_notificacoes.Where(x => x.DataLeitura == null).Count();
                 // One group per type, sender and sender colour. Two senders sharing one type id
                 // give two rows, yet each row counts every unread notification of that id.

@@ -37,7 +37,8 @@ namespace BelriTia.Views
 
             SafeAreaHelper.SetSafeArea(this);
 
-            if (!string.IsNullOrEmpty(tipoCalendario))
+            // The loaders append, so coming back to the page keeps the events already loaded.
+            if (!string.IsNullOrEmpty(tipoCalendario) && (this.BindingContext as EventoCalendarioViewModel).EventoCalendario.Count == 0)
             {
                 var titulo = string.Empty;
 

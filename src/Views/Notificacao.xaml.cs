@@ -40,6 +40,13 @@ namespace BelriTia.Views
             }
         }
 
+        /// <summary>Puts the next older batch of the type's stored notifications at the top.</summary>
+        private void CarregarAnteriores_Clicked(object sender, EventArgs e)
+        {
+            Context.skip = Context.Notificacoes.Count;
+            Context.LoadData();
+        }
+
         private void ApagarCommand(object sender, EventArgs e)
         {
             Context.ExecuteApagar(((MenuItem)sender).CommandParameter);

@@ -103,6 +103,8 @@ namespace BelriTia.Tests
                 Assert.StartsWith("As permissões necessárias não foram concedidas", erro.Mensagem);
                 await Executar(erro.VoltarCommand);
                 await Tela<EventoCalendarioPage, EventoCalendarioViewModel>();
+                await Telefone.Aguardar(() => calendario.IsNotBusy);
+                Assert.Equal(4, await Telefone.Executar(() => calendario.EventoCalendario.Count));
             }
             finally
             {

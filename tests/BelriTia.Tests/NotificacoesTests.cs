@@ -88,6 +88,30 @@ namespace BelriTia.Tests
             await TocarItem(0);
             var diario = await Tela<NotificacaoDiarioPage, NotificacaoDiarioViewModel>();
             await Telefone.Aguardar(() => diario.ConteudoHtml?.Html?.Contains("Edição 512") == true);
+            await Voltar();
+            await Voltar();
+
+            // 25 notifications of one type: the newest 20, then the older ones at the top.
+            Telefone.Toques.Enqueue("Sim");
+            await Executar(await Telefone.Executar(() => App.telaInicialViewModel.SairCommand));
+            await Telefone.Aguardar(() => Settings.UsuarioLogado == null && Abas.Children[2].Title == "Login");
+            await Entrar("275.318.460-71", "Leitor@2024");
+            await Telefone.Executar(() => Abas.CurrentPage = Abas.Children[2]);
+            await Tela<TipoNotificacaoPage, TipoNotificacaoViewModel>();
+            await Telefone.Aguardar(() => Lista().ItemsSource?.Cast<object>().Count() == 1);
+            await TocarItem(0);
+            var anteriores = await Tela<Notificacao, NotificacaoViewModel>();
+            Button Carregar() => (Button)Lista().Header;
+            await Telefone.Aguardar(() => anteriores.Notificacoes?.Count == 20 && Carregar().IsVisible);
+            Assert.Equal(306, await Telefone.Executar(() => anteriores.Notificacoes[0].Id));
+            var leitor = Servidor.Estado.Dados["Usuarios"][2]["Notificacoes"].AsArray();
+            await Telefone.Aguardar(() => leitor.Count(x => x["DataLeitura"] == null) == 5);
+
+            await Telefone.Executar(() => ((IButtonController)Carregar()).SendClicked());
+            await Telefone.Aguardar(() => anteriores.Notificacoes.Count == 25);
+            Assert.Equal(Enumerable.Range(301, 25).Select(x => (long)x), await Telefone.Executar(() => anteriores.Notificacoes.Select(x => x.Id).ToList()));
+            Assert.False(await Telefone.Executar(() => Carregar().IsVisible));
+            await Telefone.Aguardar(() => leitor.All(x => x["DataLeitura"] != null));
         }
 
         [Fact]
@@ -106,6 +130,7 @@ namespace BelriTia.Tests
             Telefone.Toques.Enqueue("OK");
             await Telefone.Executar(() => ((IMenuItemController)Apagar()).Activate());
             await Telefone.Aguardar(() => App.realmDB.All<NotificacaoRealm>().Count() == 3);
+            Assert.Equal("3", await Badge());
             Assert.DoesNotContain(await Telefone.Executar(() => App.realmDB.All<NotificacaoRealm>().Select(x => x.Id).ToList()), x => x == 22);
         }
 
@@ -123,6 +148,8 @@ namespace BelriTia.Tests
             await Telefone.Aguardar(() => lista.Notificacoes?.Count == 2 && !lista.NoRecords);
             Assert.Equal(new long[] { 23, 24 }, await Telefone.Executar(() => lista.Notificacoes.Select(x => x.Id).ToList()));
             await Telefone.Aguardar(() => NotificacoesNoServidor.Where(x => (long)x["Id"] >= 23).All(x => x["DataLeitura"] != null));
+            await Task.Delay(200);
+            Assert.Equal(1, await Telefone.Executar(() => App.TotalNotificacoes));
             Assert.Contains(23L, Telefone.PushesCancelados);
             Assert.Contains(24L, Telefone.PushesCancelados);
             Assert.Empty(Settings.AndroidIntentKeys);

@@ -1,7 +1,7 @@
-// Stand-in for the phone the app runs on, set to pt-BR: starts the platform, answers alerts and action sheets with
-// the taps a caller queued (the cancel button when none is queued), records links, toasts and
-// cancelled pushes, holds what the camera sees, and registers the platform implementations of the
-// app's DependencyService interfaces.
+// Stand-in for the phone the app runs on, set to pt-BR: starts the platform, answers alerts and
+// action sheets with the taps a caller queued (the cancel button when none is queued), records
+// links, toasts and cancelled pushes, holds what the camera sees, and registers the platform
+// implementations of the app's DependencyService interfaces.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

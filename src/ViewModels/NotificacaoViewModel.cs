@@ -246,9 +246,8 @@ namespace BelriTia.ViewModels
 
                     }
 
-                    // Older stored notifications of the type remain beyond this batch.
-                    EndRecords = App.realmDB.All<Notificacao>().Count(x => x.IdTipoNotificacao == idTipoNotificacao) <= skip + novosResultados.Count;
-                    CarregarAnterioresVisible = !EndRecords;
+                    // Shown while older stored notifications of the type remain beyond this batch.
+                    CarregarAnterioresVisible = App.realmDB.All<Notificacao>().Count(x => x.IdTipoNotificacao == idTipoNotificacao) > skip + novosResultados.Count;
 
                     // The ids branch marks its list as read once the server has answered.
                     MarcarNotificacoesLidas();

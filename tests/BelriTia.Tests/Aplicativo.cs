@@ -151,5 +151,13 @@ namespace BelriTia.Tests
             await Executar(login.EntrarCommand);
             await Telefone.Aguardar(() => Settings.UsuarioLogado != null && Abas.Children[2].Title == "Notificações");
         }
+
+        /// <summary>Ends the session with Sair → Sim and waits for the Login tab.</summary>
+        protected static async Task Sair()
+        {
+            Telefone.Toques.Enqueue("Sim");
+            await Executar(await Telefone.Executar(() => App.telaInicialViewModel.SairCommand));
+            await Telefone.Aguardar(() => Settings.UsuarioLogado == null && Abas.Children[2].Title == "Login");
+        }
     }
 }

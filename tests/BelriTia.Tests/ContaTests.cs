@@ -115,9 +115,7 @@ namespace BelriTia.Tests
             await Entrar("390.533.447-05", "Abcdef1!");
             await Telefone.Executar(() => Abas.CurrentPage = Abas.Children[0]);
             await Telefone.Aguardar(() => App.menuLateralViewModel.UserNomeCompleto == "Carlos Eduardo Ramos");
-            Telefone.Toques.Enqueue("Sim");
-            await Executar(await Telefone.Executar(() => App.telaInicialViewModel.SairCommand));
-            await Telefone.Aguardar(() => Settings.UsuarioLogado == null && Abas.Children[2].Title == "Login");
+            await Sair();
             login = await AbaLogin();
 
             await Executar(login.CadastrarCommand);

@@ -92,9 +92,7 @@ namespace BelriTia.Tests
             await Voltar();
 
             // 25 notifications of one type: the newest 20, then the older ones at the top.
-            Telefone.Toques.Enqueue("Sim");
-            await Executar(await Telefone.Executar(() => App.telaInicialViewModel.SairCommand));
-            await Telefone.Aguardar(() => Settings.UsuarioLogado == null && Abas.Children[2].Title == "Login");
+            await Sair();
             await Entrar("275.318.460-71", "Leitor@2024");
             await Telefone.Executar(() => Abas.CurrentPage = Abas.Children[2]);
             await Tela<TipoNotificacaoPage, TipoNotificacaoViewModel>();

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text.RegularExpressions;
 
 namespace BelriTia.Helpers
@@ -55,6 +57,24 @@ namespace BelriTia.Helpers
                 (especial, senha.Any(x => !char.IsLetterOrDigit(x) && !char.IsWhiteSpace(x)))
             }.Where(x => x.Item1).ToList();
             return criterios.Count == 0 ? 1 : (double)criterios.Count(x => x.Item2) / criterios.Count;
+        }
+
+        /// <summary>
+        /// The password as kept on the device: "salt:hash" in Base64, PBKDF2-SHA256 over a random salt.
+        /// </summary>
+        public static string HashSenha(string senha, byte[] sal = null)
+        {
+            sal = sal ?? RandomNumberGenerator.GetBytes(16);
+            return Convert.ToBase64String(sal) + ":" + Convert.ToBase64String(Rfc2898DeriveBytes.Pbkdf2(senha, sal, 100000, HashAlgorithmName.SHA256, 32));
+        }
+
+        /// <summary>
+        /// True when the password gives the kept hash again with the hash's own salt.
+        /// </summary>
+        public static bool ConfereSenha(string senha, string hash)
+        {
+            var sal = new byte[16];
+            return senha != null && hash != null && Convert.TryFromBase64String(hash.Split(':')[0], sal, out int tamanho) && tamanho == 16 && HashSenha(senha, sal) == hash;
         }
     }
 }

@@ -259,8 +259,9 @@ namespace BelriTia.ViewModels
                     })
                     );
                 }
-                catch (Exception)
-                { 
+                catch (Exception e)
+                {
+                    Device.BeginInvokeOnMainThread(async () => await _pageDialogService.DisplayAlertAsync("Atenção", e.Message, "OK"));
                 }
 
             });
@@ -290,14 +291,14 @@ namespace BelriTia.ViewModels
         }
         /// <summary>
         /// Any string Convert.ToDateTime accepts under the current culture is valid. A null string
-        /// converts to DateTime.MinValue without throwing, so it also passes.
+        /// converts to DateTime.MinValue without throwing, so it is refused apart.
         /// </summary>
         public bool NascimentoValido()
         {
             try
             {
                 Convert.ToDateTime(Nascimento);
-                return true;
+                return Nascimento != null;
             }
             catch (Exception)
             {

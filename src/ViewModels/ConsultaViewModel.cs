@@ -129,10 +129,9 @@ namespace BelriTia.ViewModels
             // The button stays disabled only when every search route is missing. These are: a
             // number with a four-digit year no later than this year; a name or lawyer; a CPF that
             // passes Util.IsCpf; or an OAB number. Any one valid route enables it. For example,
-            // Ano "2025" when the current year is 2024 does not count. Convert.ToInt32 throws on a
-            // four-character year that is not numeric. Evaluation stops early when Ano or Numero
-            // is empty.
-            BotaoHabilitado = ((string.IsNullOrEmpty(Ano) || string.IsNullOrEmpty(Numero) || Ano.Length != 4 || (Convert.ToInt32(Ano) > DateTime.Today.Year)) && (string.IsNullOrEmpty(Nome) && string.IsNullOrEmpty(Procurador)) && (string.IsNullOrEmpty(Cpf) || (!Util.IsCpf(Cpf))) && string.IsNullOrEmpty(OabProcurador)) ? false : true;
+            // Ano "2025" when the current year is 2024 does not count, nor does a four-character year
+            // that is not numeric. Evaluation stops early when Ano or Numero is empty.
+            BotaoHabilitado = ((string.IsNullOrEmpty(Ano) || string.IsNullOrEmpty(Numero) || Ano.Length != 4 || !int.TryParse(Ano, out int ano) || (ano > DateTime.Today.Year)) && (string.IsNullOrEmpty(Nome) && string.IsNullOrEmpty(Procurador)) && (string.IsNullOrEmpty(Cpf) || (!Util.IsCpf(Cpf))) && string.IsNullOrEmpty(OabProcurador)) ? false : true;
         }
 
         #region Métodos

@@ -185,7 +185,7 @@ namespace BelriTia.ViewModels
                                     }
                                 }
 
-                                if (r.Status == TaskStatus.Faulted || (r.Result != null && !r.Result.Authenticated))
+                                if (r.Status != TaskStatus.RanToCompletion || (r.Result != null && !r.Result.Authenticated))
                                 {
                                     var erroMensagem = ApiExceptionHelper.GetException(r.Exception, out HttpStatusCode status, out _, out _);
 
@@ -211,7 +211,7 @@ namespace BelriTia.ViewModels
 
         public void LoadUserFromDatabase(string login, string senha, bool authBiometria = false)
         {
-            Settings.UsuarioLogado = App.realmDB.All<BelriTia.DatabaseModel.Usuario>().ToList().Where(x => (x.Login == login && x.Senha == senha && senha != null) || (x.Login == login && x.Logado) || (x.Login == Settings.UltimoCPF && authBiometria)).FirstOrDefault().ToUsuarioViewModel();
+            Settings.UsuarioLogado = App.realmDB.All<BelriTia.DatabaseModel.Usuario>().ToList().Where(x => (x.Login == login && Util.ConfereSenha(senha, x.Senha)) || (x.Login == login && x.Logado) || (x.Login == Settings.UltimoCPF && authBiometria)).FirstOrDefault().ToUsuarioViewModel();
             _ = (ExecuteDownloadNotificacoes()).ConfigureAwait(true);
         }
 
@@ -250,7 +250,7 @@ namespace BelriTia.ViewModels
                                 Settings.UsuarioLogado.Login = Settings.UltimoCPF;
                                 if (!string.IsNullOrEmpty(strSenha))
                                 {
-                                    Settings.UsuarioLogado.Senha = strSenha;
+                                    Settings.UsuarioLogado.Senha = Util.HashSenha(strSenha);
                                 }
                                 using (var transaction = App.realmDB.BeginWrite())
                                 {

@@ -133,9 +133,9 @@ namespace BelriTia.ViewModels
                 }
                 finally
                 {
-                    // This runs once the continuation has been queued, which can be before the
-                    // dialog or navigation on the main thread finishes.
-                    IsBusy = false;
+                    // This is queued to the main thread once the continuation has been queued,
+                    // which can be before the dialog or navigation there finishes.
+                    Device.BeginInvokeOnMainThread(() => IsBusy = false);
                 }
             });
         }

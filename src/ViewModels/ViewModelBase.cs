@@ -294,23 +294,23 @@ namespace BelriTia.ViewModels
 
         /// <summary>
         /// Runs a command body with a busy guard: a second call while IsBusy is true returns at
-        /// once. ChangeCanExecute is raised on entry and in finally so bound buttons follow IsBusy.
-        /// ApiException is rethrown as a plain Exception and is not shown here; any other exception
-        /// is shown in an alert.
+        /// once and leaves the running one busy. ChangeCanExecute is raised on entry and in finally
+        /// so bound buttons follow IsBusy. ApiException is shown in an alert with the server's
+        /// message; any other exception is shown in an alert.
         /// </summary>
         public async Task CommandBase(Func<Task> func, Command command)
         {
+            if (IsBusy)
+                return;
             try
             {
-                if (IsBusy)
-                    return;
                 IsBusy = true;
                 command.ChangeCanExecute();
                 await func();
             }
             catch (ApiException e)
             {
-                throw new Exception(e.Message, e.InnerException);
+                await Application.Current.MainPage.DisplayAlert("", ApiExceptionHelper.GetException(new AggregateException(e)), "Ok");
             }
             catch (Exception ex)
             {
@@ -426,12 +426,13 @@ namespace BelriTia.ViewModels
 
             if (!requerPermissao)
             {
-                // Lists every requested permission, not only the denied ones.
-                var textoNegadas = String.Join(", ", results.Select(x => x.Key.ToString()));
+                // Lists only the denied permissions.
+                var negadas = results.Where(x => x.Value != PermissionStatus.Granted).Select(x => x.Key.ToString()).ToList();
+                var textoNegadas = String.Join(", ", negadas);
 
-                // The plural title is chosen when more than one permission was requested; {0}
+                // The plural title is chosen when more than one permission was denied; {0}
                 // takes the list of names.
-                string titulo = results.Count > 1 ? "Permissões necessárias, {0}" : "Permissão necessária, {0}";
+                string titulo = negadas.Count > 1 ? "Permissões necessárias, {0}" : "Permissão necessária, {0}";
                 bool abrirConfiguracoes = await dialogService.DisplayAlertAsync(String.Format(titulo, textoNegadas), "Para executar esta tarefa é necessário que as devidas permissões sejam concedidas", "CONFIGURAÇÕES", "MAIS TARDE");
 
                 //caso usuario queira abrir tela de configuração para configurar manualmente.

@@ -56,6 +56,7 @@ namespace BelriTia.Tests
         {
             await Servidor.App.StopAsync();
             await Telefone.Executar(() => Settings.UsuarioLogado = null);
+            Settings.IsConnected = true;
             Directory.Delete(_pastaDados, true);
         }
 

@@ -48,9 +48,18 @@ namespace BelriTia.Tests
             Assert.True(await Telefone.Executar(() => App.realmDB.All<UsuarioRealm>().Single(x => x.Cpf == CpfCidadao).Logado));
             Assert.True(await Telefone.Executar(() => App.telaInicialViewModel.ShowSairButton));
             Assert.Single(Servidor.Estado.Tokens);
+            Assert.NotEqual(SenhaCidadao, await Telefone.Executar(() => App.realmDB.All<UsuarioRealm>().Single().Senha));
 
             await Reabrir();
             await Telefone.Aguardar(() => Settings.UsuarioLogado != null && Abas.Children[2].Title == "Notificações");
+
+            // Offline, the password is checked against the one kept on the phone at the last login.
+            await Sair();
+            await Entrar(CpfCidadao, SenhaCidadao);
+            await Sair();
+            await Servidor.App.StopAsync();
+            Settings.IsConnected = false;
+            await Entrar(CpfCidadao, SenhaCidadao);
         }
 
         [Fact]
@@ -61,8 +70,14 @@ namespace BelriTia.Tests
             await Telefone.Aguardar(() => Settings.UsuarioLogado != null && Abas.Children[2].Title == "Notificações");
             var inicio = await Telefone.Executar(() => App.telaInicialViewModel);
 
+            // A second tap while the first waits for the answer leaves the command busy.
             Telefone.Toques.Enqueue("Não");
-            await Executar(inicio.SairCommand);
+            Assert.True(await Telefone.Executar(() =>
+            {
+                inicio.SairCommand.Execute(null);
+                inicio.SairCommand.Execute(null);
+                return inicio.IsBusy;
+            }));
             await Dialogo("Deseja encerrar a sessão?");
             Assert.NotNull(await Telefone.Executar(() => Settings.UsuarioLogado));
 
@@ -92,10 +107,15 @@ namespace BelriTia.Tests
             {
                 cadastro.Cpf = "390.533.447-05";
                 cadastro.NomeMae = "Ana Souza";
-                cadastro.Nascimento = "12/04/1985";
                 cadastro.Email = "novo@exemplo.com.br";
                 cadastro.Senha = "Abcdef1!";
                 cadastro.PoliticaAceita = true;
+            });
+            Assert.False(await Telefone.Executar(() => cadastro.BotaoHabilitado));
+            await Telefone.Executar(() =>
+            {
+                cadastro.Nascimento = "12/04/1985";
+                cadastro.HabilitaBotao();
             });
             Assert.True(await Telefone.Executar(() => cadastro.BotaoHabilitado));
             Assert.Equal(Color.Green, await Telefone.Executar(() => PaginaAtualSincrona().FindByName<ProgressBar>("ForcaSenha").ProgressColor));

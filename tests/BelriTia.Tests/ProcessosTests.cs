@@ -54,6 +54,7 @@ namespace BelriTia.Tests
         [InlineData("1001", "2024", null, null, null, null, true)]
         [InlineData("1001", "2099", null, null, null, null, false)]
         [InlineData("1001", "24", null, null, null, null, false)]
+        [InlineData("1001", "20a4", null, null, null, null, false)]
         [InlineData(null, "2024", null, null, null, null, false)]
         [InlineData(null, null, "Vila Nova", null, null, null, true)]
         [InlineData(null, null, null, "Fernanda", null, null, true)]

@@ -18,17 +18,15 @@ namespace BelriTia.Model
         {
             get
             {
-                // The offset's DateTime is converted to local time before comparing it with Now
-                // and Today.
-                DateTime data = UltimaNotificacao.DateTime.ToLocalTime();
-                TimeSpan horas = DateTime.Now - data;
-                // Today shows HH:mm. Anything else within 48 hours of now shows "Ontem". Older
-                // ones show dd/MM/yy.
+                // The instant is taken in local time, whatever its offset, before comparing it with
+                // Today.
+                DateTime data = UltimaNotificacao.LocalDateTime;
+                // Today shows HH:mm. The day before shows "Ontem". Older ones show dd/MM/yy.
                 if (data.Date == DateTime.Today)
                 {
                     return data.ToString("HH:mm");
                 }
-                else if (horas.TotalHours < 48)
+                else if (data.Date == DateTime.Today.AddDays(-1))
                 {
                     return "Ontem";
                 }

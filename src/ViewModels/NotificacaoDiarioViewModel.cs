@@ -61,10 +61,10 @@ namespace BelriTia.ViewModels
                     {
                         if (r.Status == TaskStatus.RanToCompletion)
                         {
-                            ConteudoHtml = new HtmlWebViewSource()
+                            Device.BeginInvokeOnMainThread(() => ConteudoHtml = new HtmlWebViewSource()
                             {
                                 Html = r.Result.Html
-                            };
+                            });
                         }
                     });
                 }
@@ -74,8 +74,9 @@ namespace BelriTia.ViewModels
                 }
                 finally
                 {
-                    // Runs when the ContinueWith task ends, which is after the HTML is assigned.
-                    IsBusy = false;
+                    // Queued to the main thread when the ContinueWith task ends, which is after the
+                    // HTML is assigned.
+                    Device.BeginInvokeOnMainThread(() => IsBusy = false);
                 }
             });
         }

@@ -281,9 +281,9 @@ namespace BelriTia.ViewModels
 
                 if (idsNotificacao.Count > 0)
                 {
-                    // The badge count is lowered before the server confirms; a failed request does
-                    // not restore it.
-                    App.TotalNotificacoes -= idsNotificacao.Count;
+                    // The badge count is lowered by the unread ones before the server confirms; a
+                    // failed request does not restore it.
+                    App.TotalNotificacoes -= lista.Count(x => !x.DataLeitura.HasValue);
                     Task.Run(async () =>
                     {
                         await Refit.RestService.For<INotificacao>(App.httpClient).SetNotificacaoLida(idsNotificacao.ToArray()).ContinueWith((r) =>
@@ -296,10 +296,11 @@ namespace BelriTia.ViewModels
                                     {
                                         foreach (long id in idsNotificacao)
                                         {
-                                            // Assumes every id is stored in Realm; a missing one
-                                            // throws inside the main-thread callback, which the
-                                            // outer catch does not reach.
+                                            // An id deleted from Realm while the request ran is
+                                            // skipped.
                                             Notificacao objUpdate = App.realmDB.All<Notificacao>().Where(x => x.Id == id).FirstOrDefault();
+                                            if (objUpdate == null)
+                                                continue;
                                             objUpdate.Sincronizar = false;
                                             objUpdate.DataLeitura = DateTimeOffset.Now;
                                             App.realmDB.Add(objUpdate, true);

@@ -49,8 +49,9 @@ namespace BelriTia.Views
         {
             var switcher = sender as Switch;
             if (switcher == null) { return; }
-            // Runs on each binding-context change, so a recycled cell can subscribe more than once
-            // and fire Toggle repeatedly per flip.
+            // Runs on each binding-context change, so the handler is taken off first and a recycled
+            // cell stays subscribed once.
+            switcher.Toggled -= Switch_Toggled;
             switcher.Toggled += Switch_Toggled;
         }
     }

@@ -2,9 +2,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using Aparelho;
 using BelriTia.Helpers;
+using BelriTia.Model;
 using BelriTia.ViewModels;
 using BelriTia.Views;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xunit;
 using UsuarioRealm = BelriTia.DatabaseModel.Usuario;
 
@@ -271,8 +273,18 @@ namespace BelriTia.Tests
             await Telefone.Aguardar(() => itens.ItensPersonalizacao?.Count == 3);
             Assert.False(await Telefone.Executar(() => itens.ItensPersonalizacao.Single(x => x.Id == 3).Selected));
 
-            await Telefone.Executar(() => itens.Toggle(3));
+            // The switch of a cell bound again, as a reloaded list does, still sends one change per flip.
+            var toasts = Telefone.Toasts.Count;
+            await Telefone.Executar(() =>
+            {
+                var celula = ((ITemplatedItemsView<Cell>)Lista()).TemplatedItems.Cast<ViewCell>().Single(x => ((ItemPersonalizacao)x.BindingContext).Id == 3);
+                var item = (ItemPersonalizacao)celula.BindingContext;
+                celula.BindingContext = new ItemPersonalizacao { Id = item.Id, Descricao = item.Descricao, Selected = item.Selected };
+                ((Grid)celula.View).Children.OfType<Switch>().Single().IsToggled = true;
+            });
             await Telefone.Aguardar(() => Telefone.Toasts.Contains("Notificação habilitada"));
+            await Task.Delay(500);
+            Assert.Equal(toasts + 1, Telefone.Toasts.Count);
             Assert.True((bool)Servidor.Estado.Dados["Usuarios"][0]["Personalizacao"]["3"]);
         }
     }

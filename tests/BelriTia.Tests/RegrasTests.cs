@@ -88,6 +88,17 @@ namespace BelriTia.Tests
     using BelriTia.Model;
     using Xunit;
 
+    public class TipoNotificacaoTests
+    {
+        [Fact]
+        public void Hora_da_ultima_notificacao_de_hoje_no_relogio_local_com_qualquer_fuso()
+        {
+            var meioDia = System.DateTime.Today.AddHours(12);
+            var tipo = new TipoNotificacao { UltimaNotificacao = new System.DateTimeOffset(meioDia).ToOffset(System.TimeSpan.FromHours(-3)) };
+            Assert.Equal("12:00", tipo.HoraUltimaNotificacao);
+        }
+    }
+
     public class SessaoTests
     {
         [Theory]

@@ -150,10 +150,7 @@ namespace BelriTia.ViewModels
 
                             // The empty flag depends on the whole collection, not on this batch: a
                             // batch with no items leaves it unset when earlier items remain.
-                            if (processos.Count == 0)
-                            {
-                                NoRecordsProcesso = true;
-                            }
+                            NoRecordsProcesso = processos.Count == 0;
                         });
                     }
                     catch
@@ -203,10 +200,7 @@ namespace BelriTia.ViewModels
                                 EndRecordsProtocolo = true;
                             }
 
-                            if (protocolos.Count == 0)
-                            {
-                                NoRecordsProtocolo = true;
-                            }
+                            NoRecordsProtocolo = protocolos.Count == 0;
                         });
                     }
                     catch

@@ -90,12 +90,9 @@ namespace BelriTia.ViewModels
                             Comunicacoes.Add(item);
                         }
 
-                        // NoRecords is only ever set to true here, never reset, so an earlier
-                        // empty or failed load keeps it set.
-                        if (Comunicacoes.Count == 0)
-                        {
-                            NoRecords = true;
-                        }
+                        // NoRecords follows this load, so an earlier empty or failed load does not
+                        // keep it set.
+                        NoRecords = Comunicacoes.Count == 0;
                     });
                 }
                 finally

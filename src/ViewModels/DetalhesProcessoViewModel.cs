@@ -372,17 +372,16 @@ namespace BelriTia.ViewModels
                                                                             processo.ExibirAbaVideosProcesso;
 
                                                  TituloNavbar = Descricao;
+                                                 // Set once the fields above are filled.
+                                                 ExibeDetalhes = true;
                                              });
-                                             // This is set outside the UI-thread block, so it can
-                                             // reach the view before the fields above are filled.
-                                             ExibeDetalhes = true;
                                          }
                                          else
                                          {
                                              // When the request fails, the exception stays in the
                                              // continuation and is never thrown again, so
                                              // NoRecords is set here and not in the catch.
-                                             NoRecords = true;
+                                             Device.BeginInvokeOnMainThread(() => NoRecords = true);
                                          }
                                      });
                 }

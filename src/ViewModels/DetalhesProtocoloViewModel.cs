@@ -174,27 +174,30 @@ namespace BelriTia.ViewModels
                                   .ContinueWith((r) =>
                                   {
                                       // The continuation runs on a worker thread and sets the
-                                      // bound properties straight from it.
-                                      if (r.Status == TaskStatus.RanToCompletion && r.Result != null)
+                                      // bound properties on the main thread.
+                                      Device.BeginInvokeOnMainThread(() =>
                                       {
-                                          Protocolo = r.Result;
-                                          IdProtocolo = Protocolo.Id;
-                                          acompanhando = Protocolo.Acompanhando;
-                                          TipoIcone = Protocolo.Acompanhando != null && Protocolo.Acompanhando == true ? "solid" : "regular";
+                                          if (r.Status == TaskStatus.RanToCompletion && r.Result != null)
+                                          {
+                                              Protocolo = r.Result;
+                                              IdProtocolo = Protocolo.Id;
+                                              acompanhando = Protocolo.Acompanhando;
+                                              TipoIcone = Protocolo.Acompanhando != null && Protocolo.Acompanhando == true ? "solid" : "regular";
                                           
-                                          ExibeProcesso = Protocolo.IdProcesso.HasValue;                                          
+                                              ExibeProcesso = Protocolo.IdProcesso.HasValue;                                          
 
-                                          ExibeDetalhes = Protocolo != null;
-                                          TituloNavbar = "Protocolo " + Protocolo.NumeroCompleto;
-                                      }
+                                              ExibeDetalhes = Protocolo != null;
+                                              TituloNavbar = "Protocolo " + Protocolo.NumeroCompleto;
+                                          }
 
-                                      // A failed request or a null result both show the empty
-                                      // state. A protocol left over from an earlier load would
-                                      // stop the null check from firing.
-                                      if (r.Status != TaskStatus.RanToCompletion || Protocolo == null)
-                                      {
-                                          NoRecords = true;
-                                      }
+                                          // A failed request or a null result both show the empty
+                                          // state. A protocol left over from an earlier load would
+                                          // stop the null check from firing.
+                                          if (r.Status != TaskStatus.RanToCompletion || Protocolo == null)
+                                          {
+                                              NoRecords = true;
+                                          }
+                                      });
                                   });
                 }
                 catch (Exception ex)

@@ -101,16 +101,15 @@ namespace BelriTia.ViewModels
                         {
                             if (movimentacoes != null)
                             {
+                                // Coming back to the page loads the list again in place of the old one.
+                                Movimentacoes.Clear();
                                 int lineNumber = movimentacoes.Count;
                                 foreach (var movimentacao in movimentacoes)
                                 {
                                     movimentacao.LineNumber = Convert.ToString(lineNumber--).PadLeft(2, '0');
                                     Movimentacoes.Add(movimentacao);
                                 }
-                                if (Movimentacoes.Count == 0)
-                                {
-                                    NoRecords = true;
-                                }
+                                NoRecords = Movimentacoes.Count == 0;
                             }
                             else
                             {

@@ -286,6 +286,25 @@ namespace BelriTia.Tests
             await TocarItem(0, lista: 1);
             var protocolo = await Tela<DetalhesProtocolo, DetalhesProtocoloViewModel>();
             await Telefone.Aguardar(() => protocolo.Protocolo?.Id == 1001);
+
+            // The list found with no case files shows the one followed after.
+            Servidor.Estado.Dados["Usuarios"][1]["Acompanhamentos"]["Processos"].AsObject().Clear();
+            await Executar(protocolo.VoltarCommand);
+            await Telefone.Aguardar(() => acompanhamentos.NoRecordsProcesso && acompanhamentos.protocolos.Count == 1);
+            await TocarItem(0, lista: 1);
+            protocolo = await Tela<DetalhesProtocolo, DetalhesProtocoloViewModel>();
+            await Telefone.Aguardar(() => protocolo.Protocolo?.Id == 1001 && protocolo.IsNotBusy);
+            await Executar(protocolo.ProcessoCommand);
+            processo = await Tela<DetalhesProcesso, DetalhesProcessoViewModel>();
+            await Telefone.Aguardar(() => processo.Processo?.IdProcesso == 1 && processo.TipoIcone == "regular");
+            await Executar(processo.FavoritoCommand);
+            await Executar((await Tela<AnotacaoAcompanhamentoProcessoPage, AnotacaoAcompanhamentoProcessoViewModel>()).AcompanhamentoCommand);
+            await Telefone.Aguardar(() => processo.TipoIcone == "solid");
+            await Executar(processo.VoltarCommand);
+            await Tela<DetalhesProtocolo, DetalhesProtocoloViewModel>();
+            await Executar(protocolo.VoltarCommand);
+            await Telefone.Aguardar(() => acompanhamentos.processos.Count == 1);
+            Assert.False(await Telefone.Executar(() => acompanhamentos.NoRecordsProcesso));
         }
     }
 }

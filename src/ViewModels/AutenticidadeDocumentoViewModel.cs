@@ -199,9 +199,8 @@ namespace BelriTia.ViewModels
 			if (!string.IsNullOrEmpty(result))
 			{
 				IsBusy = true;
-				// Takes the text after the first '='; a result with no '=' throws here before the
-				// busy flag is cleared.
-				var codigo = result.Split('=')[1];
+				// Takes the text after the first '='; a result with no '=' is the code itself.
+				var codigo = result.Contains("=") ? result.Split('=')[1] : result;
 
 				await Task.Run(async () =>
 				{
@@ -245,9 +244,12 @@ namespace BelriTia.ViewModels
 							}
 							else
 							{
-								// These run off the UI thread, unlike the success path.
-								Mensagem = "Não foi possível realizar a consulta do documento";
-								NoRecords = true;
+								// These run on the UI thread, like the success path.
+								Device.BeginInvokeOnMainThread(() =>
+								{
+									Mensagem = "Não foi possível realizar a consulta do documento";
+									NoRecords = true;
+								});
 							}
 						});
 					}

@@ -66,9 +66,10 @@ namespace BelriTia.ViewModels
         }
 
         private IPageDialogService _pageDialogService;
-        public CursoViewModel(INavigationService navigationService)
+        public CursoViewModel(INavigationService navigationService, IPageDialogService pageDialogService)
             : base(navigationService, true)
         {
+            _pageDialogService = pageDialogService;
             TituloNavbar = "Cursos";
             VoltarCommand = new Command(async () => { await ExecuteVoltar(); });
         }
@@ -142,9 +143,12 @@ namespace BelriTia.ViewModels
                 {
                     // This catch only sees exceptions thrown while the call is being set up, not
                     // failures of the request, which arrive through the continuation above.
-                    _pageDialogService.DisplayAlertAsync("Atenção", e.Message, "OK");
-                    NoRecords = true;
-                    IsBusy = false;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        _pageDialogService.DisplayAlertAsync("Atenção", e.Message, "OK");
+                        NoRecords = true;
+                        IsBusy = false;
+                    });
                 }
             });
         }

@@ -57,10 +57,10 @@ namespace BelriTia.ViewModels
                                       // message, because the catch below is empty.
                                       if (r.Status == TaskStatus.RanToCompletion)
                                       {
-                                          ConteudoHtml = new HtmlWebViewSource()
+                                          Device.BeginInvokeOnMainThread(() => ConteudoHtml = new HtmlWebViewSource()
                                           {
                                               Html = r.Result.Html
-                                          };
+                                          });
                                       }
                                   });
                 }
@@ -69,9 +69,8 @@ namespace BelriTia.ViewModels
                 }
                 finally
                 {
-                    // This runs off the UI thread, unlike the other pages, which post IsBusy back
-                    // through Device.BeginInvokeOnMainThread.
-                    IsBusy = false;
+                    // Posted back through Device.BeginInvokeOnMainThread, like the other pages.
+                    Device.BeginInvokeOnMainThread(() => IsBusy = false);
                 }
             });
         }

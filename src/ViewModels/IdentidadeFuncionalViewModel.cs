@@ -118,10 +118,9 @@ namespace BelriTia.ViewModels
                         {
                             Device.BeginInvokeOnMainThread(async () =>
                             {
-                                // Only the first image is checked for content, but indexes 0 to 2
-                                // are read below. A response with fewer than three images throws
-                                // inside the UI callback.
-                                if (r.Status == TaskStatus.RanToCompletion && r.Result.ImageByte.Count > 0 && r.Result.ImageByte[0].Length > 0)
+                                // Indexes 0 to 2 are read below, so a response with fewer than three
+                                // images is a failure; only the first image is checked for content.
+                                if (r.Status == TaskStatus.RanToCompletion && r.Result.ImageByte.Count > 2 && r.Result.ImageByte[0].Length > 0)
                                 {
                                     identidadeFuncional = new DatabaseModel.IdentidadeFuncional
                                     {

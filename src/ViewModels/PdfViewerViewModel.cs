@@ -60,7 +60,7 @@ namespace BelriTia.ViewModels
 
         public virtual async Task ExecuteExternalLink()
         {
-            // Uses Url, which on Android has already been replaced by the pdf.js viewer address.
+            // Uses Url, the document's own address; only the page shows it through pdf.js.
             Device.OpenUri(new Uri(Url));
         }
 
@@ -72,15 +72,16 @@ namespace BelriTia.ViewModels
                 return;
             }
 
+            var endereco = Url;
             if (Device.RuntimePlatform == Device.Android)
             {
                 // Android's WebView cannot display PDFs, so the file is opened in the bundled
                 // pdf.js viewer, with the original address encoded as its file parameter.
-                Url = "file:///android_asset/pdfjs/web/viewer.html?file=" + System.Net.WebUtility.UrlEncode(Url);
+                endereco = "file:///android_asset/pdfjs/web/viewer.html?file=" + System.Net.WebUtility.UrlEncode(Url);
             }
 
             // Relies on Xamarin.Forms' implicit conversion from string to UrlWebViewSource.
-            Conteudo = Url;
+            Conteudo = endereco;
             IsBusy = false;
         }
     }

@@ -172,9 +172,9 @@ namespace BelriTia.ViewModels
             {
             });
 
-            // The virtual agenda button is left out of this check, so a session with only that
-            // button shows no sheet.
-            if ((actionButtonPauta != null) ||
+            // A session with any button, the virtual agenda alone among them, shows the sheet.
+            if ((actionButtonPautaSessaoVirtual != null) ||
+                (actionButtonPauta != null) ||
                 (actionButtonDeliberacoes != null) ||
                 (actionButtonVideo != null) ||
                 (actionButtonAta != null))
@@ -192,11 +192,10 @@ namespace BelriTia.ViewModels
 
         public async Task DataBind(bool showBusy = true)
         {
-            // Same stop rule as the case search: a remainder below a full page of MAX_RECORDS
-            // means the last page has been read.
-            if (Sessoes.Count % MAX_RECORDS > 0)
+            // A page shorter than MAX_RECORDS, live session included, means the last page has been
+            // read.
+            if (EndRecords)
             {
-                EndRecords = true;
                 return;
             }
 
@@ -211,51 +210,56 @@ namespace BelriTia.ViewModels
                         .GetSessoes(StartRecord, MAX_RECORDS)
                         .ContinueWith(r =>
                         {
-                            if (r.Status == TaskStatus.RanToCompletion)
+                            // The list and the flags are bound, so they are changed on the main
+                            // thread.
+                            Device.BeginInvokeOnMainThread(() =>
                             {
-                                // Only the first live session is kept for the banner. Live
-                                // sessions never enter Sessoes, so the paging count covers past
-                                // sessions only.
-                                if (r.Result.Any(x => x.AoVivo))
+                                if (r.Status == TaskStatus.RanToCompletion)
                                 {
-                                    SessaoAoVivo = r.Result.Where(x => x.AoVivo).FirstOrDefault();
-                                    ExibeSessaoAovivo = true;
-                                }
-                                var outrasSessoes = r.Result.Where(x => !x.AoVivo);
+                                    // Only the first live session is kept for the banner. Live
+                                    // sessions never enter Sessoes, but they count in the page size.
+                                    EndRecords = r.Result.Count < MAX_RECORDS;
+                                    if (r.Result.Any(x => x.AoVivo))
+                                    {
+                                        SessaoAoVivo = r.Result.Where(x => x.AoVivo).FirstOrDefault();
+                                        ExibeSessaoAovivo = true;
+                                    }
+                                    var outrasSessoes = r.Result.Where(x => !x.AoVivo);
 
-                                foreach (Model.Sessao sessao in outrasSessoes)
-                                {
-                                    Sessoes.Add(sessao);
-                                }
+                                    foreach (Model.Sessao sessao in outrasSessoes)
+                                    {
+                                        Sessoes.Add(sessao);
+                                    }
 
-                                // A page holding only the live session is not treated as empty.
-                                if (Sessoes.Count == 0 && !ExibeSessaoAovivo)
-                                {
-                                    NoRecords = true;
-                                }
-                                return;
-                            }
-                            if (r.Status == TaskStatus.Faulted)
-                            {
-                                string erro = ApiExceptionHelper.GetException(r.Exception, out HttpStatusCode statusCode, out string detail, out string title);
-
-                                // A gateway timeout (504) is shown as the no-connection state with
-                                // the returned text. Other failures show the empty state.
-                                if (statusCode == HttpStatusCode.GatewayTimeout)
-                                {
-                                    SemConexao = true;
-                                    MsgSemConexao = erro;
+                                    // A page holding only the live session is not treated as empty.
+                                    if (Sessoes.Count == 0 && !ExibeSessaoAovivo)
+                                    {
+                                        NoRecords = true;
+                                    }
                                     return;
                                 }
-                                else
+                                if (r.Status == TaskStatus.Faulted)
                                 {
-                                    NoRecords = true;
-                                    return;
-                                }
-                            }
-                            // Reached only when the request was cancelled.
-                            NoRecords = true;
+                                    string erro = ApiExceptionHelper.GetException(r.Exception, out HttpStatusCode statusCode, out string detail, out string title);
 
+                                    // A gateway timeout (504) is shown as the no-connection state with
+                                    // the returned text. Other failures show the empty state.
+                                    if (statusCode == HttpStatusCode.GatewayTimeout)
+                                    {
+                                        SemConexao = true;
+                                        MsgSemConexao = erro;
+                                        return;
+                                    }
+                                    else
+                                    {
+                                        NoRecords = true;
+                                        return;
+                                    }
+                                }
+                                // Reached only when the request was cancelled.
+                                NoRecords = true;
+
+                            });
                         });
                 }
                 catch (Exception ex)

@@ -83,15 +83,13 @@ namespace BelriTia.Views
             var item = viewCell.BindingContext as EventoCalendario;
             if (item == null) { return; }
 
-            // Items bind in list order, so a month header shows on the first cell whose month/year
-            // differs from the previous bound cell's. This relies on recycled cells binding top to
-            // bottom, and the last key persists across reloads.
+            // A month header shows on the event whose month/year differs from the previous event's in
+            // the list, whatever order the cells, recycled or not, are bound in; others hide it.
+            var eventos = (this.BindingContext as EventoCalendarioViewModel).EventoCalendario;
+            var indice = eventos.IndexOf(item);
             var mesAnoEventoCorrente = $"{item.MesInicio}/{item.AnoInicio}";
-            if (mesAnoEventoCorrente != mesAnoCorrente)
-            {
-                (viewCell.FindByName("Separador") as Frame).IsVisible = true;
-                mesAnoCorrente = mesAnoEventoCorrente;
-            }
+            mesAnoCorrente = indice > 0 ? $"{eventos[indice - 1].MesInicio}/{eventos[indice - 1].AnoInicio}" : null;
+            (viewCell.FindByName("Separador") as Frame).IsVisible = mesAnoEventoCorrente != mesAnoCorrente;
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using BelriTia.Helpers;
 using BelriTia.ViewModels;
 using Xamarin.Forms;
@@ -11,11 +12,22 @@ namespace BelriTia.Views
         string url;
         bool externalLink;
 
+        /// <summary>
+        /// Arguments are positional: url, then navbar title, then a boolean string for the external
+        /// link button. Any trailing argument may be left out.
+        /// </summary>
         public PdfViewerPage(params string[] args)
         {
             InitializeComponent();
             // The XAML NavbarControl stands in for the system navigation bar.
             NavigationPage.SetHasNavigationBar(this, false);
+
+            if (args.Length > 0)
+                url = args[0];
+            if (args.Length > 1)
+                titulo = args[1];
+            if (args.Length > 2)
+                externalLink = Convert.ToBoolean(args[2]);
         }
 
         protected override void OnAppearing()

@@ -172,14 +172,8 @@ namespace Api
             app.MapGet("/ListarNoticias", (int page, int? maxRecords) =>
                 Pagina(e.Dados["Noticias"].AsArray().Select(Estado.Resumo), (page - 1) * (maxRecords ?? 20), maxRecords));
             app.MapGet("/ObterNoticia/{id}", (long id) => e.Item("Noticias", id) is JsonNode n ? Results.Json(n) : NaoEncontrado("Notícia não encontrada."));
-            // The live session comes ahead of the first page and does not count in the paging.
-            app.MapGet("/ListarSessoes", (int startRecord, int? maxRecords) =>
-            {
-                var sessoes = e.Dados["Sessoes"].AsArray();
-                var aoVivo = sessoes.Where(x => startRecord == 0 && (bool)x["AoVivo"]);
-                var pagina = sessoes.Where(x => !(bool)x["AoVivo"]).Skip(Math.Max(startRecord, 0)).Take(maxRecords ?? 20);
-                return Results.Json(aoVivo.Concat(pagina).ToList());
-            });
+            // The live session is the first of the list and counts in the paging like the others.
+            app.MapGet("/ListarSessoes", (int startRecord, int? maxRecords) => Pagina(e.Dados["Sessoes"].AsArray(), startRecord, maxRecords));
             app.MapGet("/ListarCategorias", () => Results.Json(e.Dados["Categorias"]));
             app.MapGet("/ListarCursos", (long idCategoria) =>
                 e.Item("Categorias", idCategoria) == null ? NaoEncontrado("Categoria não encontrada.")

@@ -252,6 +252,15 @@ namespace BelriTia.Tests
         {
             await Entrar(CpfServidor, SenhaServidor);
             var perfil = await Perfil();
+            // A card the server sends without all three images is not shown.
+            var imagens = Servidor.Estado.Dados["Usuarios"][1]["IdentidadeFuncional"].AsArray();
+            var qrCode = imagens[2];
+            imagens.RemoveAt(2);
+            await Executar(perfil.IdentidadeFuncionalCommand);
+            await Dialogo("Não foi possível obter a identidade funcional");
+            await Tela<PerfilPage, PerfilViewModel>();
+            imagens.Add(qrCode);
+
             await Executar(perfil.IdentidadeFuncionalCommand);
             var identidade = await Tela<IdentidadeFuncionalPage, IdentidadeFuncionalViewModel>();
             await Telefone.Aguardar(() => identidade.Frente != null && identidade.QrCode != null);

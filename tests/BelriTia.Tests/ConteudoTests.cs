@@ -48,10 +48,15 @@ namespace BelriTia.Tests
         public async Task J29_sessoes_ao_vivo_lista_e_opcoes()
         {
             var sessoes = await Tocar<SessoesPage, SessoesViewModel>(x => x.TapSessoesCommand);
-            await Telefone.Aguardar(() => sessoes.Sessoes.Count == 20 && sessoes.ExibeSessaoAovivo);
+            // The first page of 20 holds the live session and 19 past ones; paging goes on.
+            await Telefone.Aguardar(() => sessoes.Sessoes.Count == 19 && sessoes.ExibeSessaoAovivo);
             Assert.True(sessoes.SessaoAoVivo.AoVivo);
             await RolarAteOFim();
             await Telefone.Aguardar(() => sessoes.Sessoes.Count == 24);
+
+            var soPautaVirtual = await Telefone.Executar(() => sessoes.Sessoes.ToList().FindIndex(x => x.Virtual && !x.ExisteSessao));
+            await TocarItem(soPautaVirtual);
+            Assert.Equal(new[] { "PAUTA DA SESSÃO VIRTUAL", "Cancelar" }, (await Dialogo(sessoes.Sessoes[soPautaVirtual].Descricao)).Botoes);
 
             var virtual5 = await Telefone.Executar(() => sessoes.Sessoes.ToList().FindIndex(x => x.Virtual && x.VideoId != null));
             Telefone.Toques.Enqueue("PAUTA DA SESSÃO VIRTUAL");
@@ -87,6 +92,15 @@ namespace BelriTia.Tests
             var separadores = await Telefone.Executar(() => Enumerable.Range(0, 4)
                 .Select(i => ((ViewCell)((ITemplatedItemsView<Cell>)Lista()).TemplatedItems[i]).View.FindByName<Frame>("Separador").IsVisible).ToList());
             Assert.Equal(new[] { true, true, true, false }, separadores);
+            // A recycled cell bound to the last event hides the header it showed.
+            Assert.False(await Telefone.Executar(() =>
+            {
+                var celula = (ViewCell)((ITemplatedItemsView<Cell>)Lista()).TemplatedItems[0];
+                celula.BindingContext = calendario.EventoCalendario[3];
+                var visivel = celula.View.FindByName<Frame>("Separador").IsVisible;
+                celula.BindingContext = calendario.EventoCalendario[0];
+                return visivel;
+            }));
 
             Telefone.Toques.Enqueue("Agenda");
             await TocarItem(1);
@@ -143,7 +157,7 @@ namespace BelriTia.Tests
             Assert.Equal(new[] { "Antônio Mendes", "Luíza Carvalho" }, documento.Assinaturas.Select(x => x.Key));
             await Voltar();
 
-            Telefone.CodigoNaCamera = "https://www.orgao.example/autenticidade?codigo=NAOEXISTE";
+            Telefone.CodigoNaCamera = "NAOEXISTE";
             await Telefone.Executar(() => menu.SelecionarItem(item));
             documento = await Tela<AutenticidadeDocumentoPage, AutenticidadeDocumentoViewModel>();
             await Telefone.Aguardar(() => documento.NoRecords);

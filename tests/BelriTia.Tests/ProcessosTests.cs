@@ -5,6 +5,7 @@ using Aparelho;
 using BelriTia.Model;
 using BelriTia.ViewModels;
 using BelriTia.Views;
+using Xamarin.Forms;
 using Xunit;
 
 namespace BelriTia.Tests
@@ -156,7 +157,7 @@ namespace BelriTia.Tests
             Assert.Equal(new[] { "01", "02", "03" }, documentos.Documentos.Select(x => x.LineNumber));
             await TocarItem(1);
             var pdf = await Tela<PdfViewerPage, PdfViewerViewModel>();
-            Assert.EndsWith(WebUtility.UrlEncode("https://www.orgao.example/documentos/1-1.pdf"), pdf.Url);
+            Assert.EndsWith(WebUtility.UrlEncode("https://www.orgao.example/documentos/1-1.pdf"), ((UrlWebViewSource)pdf.Conteudo).Url);
             Assert.Equal("Relatório técnico", pdf.TituloNavbar);
             await Voltar();
             await Voltar();
@@ -191,7 +192,7 @@ namespace BelriTia.Tests
             await TocarItem(0);
             Assert.Equal(new[] { "PAUTA", "DELIBERAÇÕES", "ATA DA SESSÃO", "Cancelar" }, (await Dialogo("1ª Sessão Ordinária da 1ª Câmara")).Botoes);
             var pdf = await Tela<PdfViewerPage, PdfViewerViewModel>();
-            Assert.EndsWith(WebUtility.UrlEncode("https://www.orgao.example/atas/12.pdf"), pdf.Url);
+            Assert.EndsWith(WebUtility.UrlEncode("https://www.orgao.example/atas/12.pdf"), ((UrlWebViewSource)pdf.Conteudo).Url);
             await Voltar();
 
             await TocarItem(1);
@@ -215,7 +216,7 @@ namespace BelriTia.Tests
             await Telefone.Aguardar(() => deliberacoes.Deliberacoes?.Count == 2);
             await TocarItem(0);
             var pdf = await Tela<PdfViewerPage, PdfViewerViewModel>();
-            Assert.EndsWith(WebUtility.UrlEncode("https://www.orgao.example/deliberacoes/acordao-310-2024.pdf"), pdf.Url);
+            Assert.EndsWith(WebUtility.UrlEncode("https://www.orgao.example/deliberacoes/acordao-310-2024.pdf"), ((UrlWebViewSource)pdf.Conteudo).Url);
         }
 
         [Fact]

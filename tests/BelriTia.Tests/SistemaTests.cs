@@ -1,6 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Aparelho;
+using BelriTia.Model;
 using BelriTia.ServiceApi;
 using BelriTia.ViewModels;
 using BelriTia.Views;
@@ -53,11 +56,13 @@ namespace BelriTia.Tests
             await Executar(processo.DocumentosCommand);
             await Tela<ProcessoDocumentosPage, ProcessoDocumentosViewModel>();
             await Telefone.Aguardar(() => Lista().ItemsSource != null);
+            var documento = await Telefone.Executar(() => ((IList<ProcessoDocumento>)Lista().ItemsSource)[0].Documento);
             await TocarItem(0);
             var pdf = await Tela<PdfViewerPage, PdfViewerViewModel>();
-            Assert.NotNull(pdf.Conteudo);
+            Assert.StartsWith("file:///android_asset/pdfjs/web/viewer.html?file=", ((UrlWebViewSource)pdf.Conteudo).Url);
+            // The external link opens the document itself, not the viewer.
             await Executar(pdf.ExternalLinkCommand);
-            await Telefone.Aguardar(() => Telefone.LinksAbertos.Any(x => x.ToString() == pdf.Url));
+            await Telefone.Aguardar(() => Telefone.LinksAbertos.Contains(new Uri(documento)));
         }
 
         [Fact]

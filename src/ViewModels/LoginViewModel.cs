@@ -252,6 +252,11 @@ namespace BelriTia.ViewModels
                                 {
                                     Settings.UsuarioLogado.Senha = Util.HashSenha(strSenha);
                                 }
+                                else
+                                {
+                                    // A login by the stored token keeps the password kept at the last login.
+                                    Settings.UsuarioLogado.Senha = App.realmDB.All<DatabaseModel.Usuario>().FirstOrDefault(x => x.Id == Settings.UsuarioLogado.Id)?.Senha;
+                                }
                                 using (var transaction = App.realmDB.BeginWrite())
                                 {
                                     DatabaseModel.Usuario usuario = Settings.UsuarioLogado.ToUsuarioDatabaseModel();

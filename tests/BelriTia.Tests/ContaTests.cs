@@ -57,8 +57,6 @@ namespace BelriTia.Tests
 
             // Offline, the password is checked against the one kept on the phone at the last login.
             await Sair();
-            await Entrar(CpfCidadao, SenhaCidadao);
-            await Sair();
             await Servidor.App.StopAsync();
             Settings.IsConnected = false;
             await Entrar(CpfCidadao, SenhaCidadao);

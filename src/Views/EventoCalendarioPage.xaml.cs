@@ -12,7 +12,6 @@ namespace BelriTia.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EventoCalendarioPage : ContentPage
     {
-        private string mesAnoCorrente;
         private string tipoCalendario;
 
         public EventoCalendarioPage(params string[] args)
@@ -88,8 +87,8 @@ namespace BelriTia.Views
             var eventos = (this.BindingContext as EventoCalendarioViewModel).EventoCalendario;
             var indice = eventos.IndexOf(item);
             var mesAnoEventoCorrente = $"{item.MesInicio}/{item.AnoInicio}";
-            mesAnoCorrente = indice > 0 ? $"{eventos[indice - 1].MesInicio}/{eventos[indice - 1].AnoInicio}" : null;
-            (viewCell.FindByName("Separador") as Frame).IsVisible = mesAnoEventoCorrente != mesAnoCorrente;
+            var mesAnoEventoAnterior = indice > 0 ? $"{eventos[indice - 1].MesInicio}/{eventos[indice - 1].AnoInicio}" : null;
+            (viewCell.FindByName("Separador") as Frame).IsVisible = mesAnoEventoCorrente != mesAnoEventoAnterior;
         }
     }
 }

@@ -68,9 +68,9 @@ namespace BelriTia.CustomControls
 
         static void IconUpdate(object sender, object oldValue, object newValue)
         {
-            var BindableIconLabel = sender as FAButtonComTexto;
+            var bindableFAButtonComTexto = sender as FAButtonComTexto;
 
-            if (BindableIconLabel == null)
+            if (bindableFAButtonComTexto == null)
                 return;
 
             var newText = newValue as string;
@@ -80,14 +80,14 @@ namespace BelriTia.CustomControls
             if (newText == null)
                 return;
 
-            BindableIconLabel.LabelFontAwesome.Text = newText;
+            bindableFAButtonComTexto.LabelFontAwesome.Text = newText;
         }
 
         static void FontTypeUpdate(BindableObject sender, object oldValue, object newValue)
         {
-            var BindableIconLabel = sender as FAButtonComTexto;
+            var bindableFAButtonComTexto = sender as FAButtonComTexto;
 
-            if (BindableIconLabel == null)
+            if (bindableFAButtonComTexto == null)
                 return;
 
             var newText = newValue as string;
@@ -97,7 +97,7 @@ namespace BelriTia.CustomControls
 
             // The style name goes to Tipo, which picks the platform font. Without it the glyph
             // draws in the label's default font.
-            BindableIconLabel.LabelFontAwesome.Tipo = newText;
+            bindableFAButtonComTexto.LabelFontAwesome.Tipo = newText;
         }
 
         public FAButtonComTexto()

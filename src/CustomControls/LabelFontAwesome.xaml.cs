@@ -20,9 +20,9 @@ namespace BelriTia.CustomControls
         static void TipoUpdate(BindableObject sender, object oldValue, object newValue)
         {
 
-            var iconButtonAwesome = sender as LabelFontAwesome;
+            var labelFontAwesome = sender as LabelFontAwesome;
 
-            if (iconButtonAwesome == null)
+            if (labelFontAwesome == null)
                 return;
 
             var newText = newValue as string;
@@ -37,13 +37,13 @@ namespace BelriTia.CustomControls
                 case "solid":
                     // On Android the value names the bundled font file, then "#" and the family.
                     // On iOS it is the registered font name. Other platforms get an empty string.
-                    iconButtonAwesome.FontFamily = (Device.RuntimePlatform == Device.Android) ? "fa-solid-900.ttf#Font Awesome 5 Free Regular" : ((Device.RuntimePlatform == Device.iOS) ? "FontAwesome5Free-Solid" : "");
+                    labelFontAwesome.FontFamily = (Device.RuntimePlatform == Device.Android) ? "fa-solid-900.ttf#Font Awesome 5 Free Regular" : ((Device.RuntimePlatform == Device.iOS) ? "FontAwesome5Free-Solid" : "");
                     break;
                 case "regular":
-                    iconButtonAwesome.FontFamily = (Device.RuntimePlatform == Device.Android) ? "fa-regular-400.ttf#Font Awesome 5 Free Regular" : ((Device.RuntimePlatform == Device.iOS) ? "FontAwesome5Free-Regular" : "");
+                    labelFontAwesome.FontFamily = (Device.RuntimePlatform == Device.Android) ? "fa-regular-400.ttf#Font Awesome 5 Free Regular" : ((Device.RuntimePlatform == Device.iOS) ? "FontAwesome5Free-Regular" : "");
                     break;
                 case "brands":
-                    iconButtonAwesome.FontFamily = (Device.RuntimePlatform == Device.Android) ? "fa-brands-400.ttf#Font Awesome 5 Free Regular" : ((Device.RuntimePlatform == Device.iOS) ? "FontAwesome5Brands-Regular" : "");
+                    labelFontAwesome.FontFamily = (Device.RuntimePlatform == Device.Android) ? "fa-brands-400.ttf#Font Awesome 5 Free Regular" : ((Device.RuntimePlatform == Device.iOS) ? "FontAwesome5Brands-Regular" : "");
                     break;
             }
 

@@ -9,7 +9,7 @@ namespace BelriTia.CustomControls
         public static readonly BindableProperty TextProperty = BindableProperty.Create(
               "Text",
               typeof(string),
-              typeof(FAButtonComTexto),
+              typeof(NavbarControl),
               default(string),
               BindingMode.OneWay,
               null,

@@ -48,11 +48,11 @@ namespace BelriTia.ViewModels
             set => SetProperty(ref _qrCode, value);
         }
 
-        private double _qrCodeWidthe;
+        private double _qrCodeWidth;
         public double QrCodeWidth
         {
-            get => _qrCodeWidthe;
-            set => SetProperty(ref _qrCodeWidthe, value);
+            get => _qrCodeWidth;
+            set => SetProperty(ref _qrCodeWidth, value);
         }
 
         IPageDialogService dialogService;

@@ -134,10 +134,10 @@ namespace BelriTia.ViewModels
             }
         }
 
-        public async Task DataBind(string _login = null, string _senha = null)
+        public async Task DataBind(string cpf = null, string senha = null)
         {
-            strLogin = !string.IsNullOrEmpty(_login) ? _login : Login;
-            strSenha = !string.IsNullOrEmpty(_senha) ? _senha : Senha;
+            strLogin = !string.IsNullOrEmpty(cpf) ? cpf : Login;
+            strSenha = !string.IsNullOrEmpty(senha) ? senha : Senha;
 
             //Tentativa de login enquanto está tentando conectar
             if (!Settings.IsConnected)

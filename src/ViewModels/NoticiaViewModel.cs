@@ -114,8 +114,8 @@ namespace BelriTia.ViewModels
             {
                 try
                 {
-                    INoticia jsonPlaceHolderApi = Refit.RestService.For<INoticia>(App.httpClient);
-                    await jsonPlaceHolderApi.GetNoticias(Page, MAX_RECORDS).ContinueWith((r) =>
+                    INoticia api = Refit.RestService.For<INoticia>(App.httpClient);
+                    await api.GetNoticias(Page, MAX_RECORDS).ContinueWith((r) =>
                      {
                          // Noticias is bound to the UI, so it is only changed on the main thread.
                          Device.BeginInvokeOnMainThread(() =>

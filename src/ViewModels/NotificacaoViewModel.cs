@@ -155,8 +155,8 @@ namespace BelriTia.ViewModels
                 {
                     IsBusy = true;
 
-                    INotificacao jsonPlaceHolderApi = Refit.RestService.For<INotificacao>(App.httpClient);
-                    await jsonPlaceHolderApi.GetListaNotificacoes(idsNotificacao.ToArray()).ContinueWith((r) =>
+                    INotificacao api = Refit.RestService.For<INotificacao>(App.httpClient);
+                    await api.GetListaNotificacoes(idsNotificacao.ToArray()).ContinueWith((r) =>
                     {
                         Device.BeginInvokeOnMainThread(() =>
                         {

@@ -232,7 +232,7 @@ namespace BelriTia.ViewModels
 
 
         /// <summary>
-        /// Returna True caso o usuário tenha feito o logout.
+        /// Retorna True caso o usuário tenha feito o logout.
         /// </summary>
         public virtual async Task<bool> ExecuteSair()
         {
@@ -340,10 +340,10 @@ namespace BelriTia.ViewModels
 
                 Device.BeginInvokeOnMainThread(() =>
                 {
-                    var NavigationPage = (Application.Current.MainPage as Xamarin.Forms.NavigationPage);
+                    var navigationPage = Application.Current.MainPage as Xamarin.Forms.NavigationPage;
                     // Assumes MainPage is a NavigationPage whose root is a MainTabbedPage with at
                     // least three children; otherwise the cast gives null and the indexing throws.
-                    var tela = (NavigationPage.RootPage as MainTabbedPage);
+                    var tela = navigationPage.RootPage as MainTabbedPage;
 
 
                     if (Settings.UsuarioLogado != null)
@@ -380,7 +380,7 @@ namespace BelriTia.ViewModels
 
 
         /// <summary>
-        /// Retorna Tru caso tenha permissão e false caso não possua, visualize o caso de uso "Problemas de Permissão" para mais informações
+        /// Retorna True caso tenha permissão e false caso não possua, visualize o caso de uso "Problemas de Permissão" para mais informações
         /// </summary>
         public async Task<bool> Permissao(IPageDialogService dialogService, params Permission[] permission)
         {

@@ -15,17 +15,17 @@ namespace BelriTia.Views
 
             if (ForcaSenha.IsVisible)
             {
-                var strenght = Util.ForcaSenha(Senha.Text, 8, true, true, true, true, true);
+                var forca = Util.ForcaSenha(Senha.Text, 8, true, true, true, true, true);
                 Color color = new Color();
                 
                 // Scores within a tiny epsilon of 0.60 count as exactly 0.60 and get orange; above
                 // it green, below it red. An exact == on the double could miss 0.60 through
                 // rounding.
-                if (Math.Abs(strenght - 0.60) < 0.0000001)
+                if (Math.Abs(forca - 0.60) < 0.0000001)
                 {
                     color = Color.Orange;
                 }
-                else if (strenght > 0.60)
+                else if (forca > 0.60)
                 {
                     color = Color.Green;
                 }
@@ -36,7 +36,7 @@ namespace BelriTia.Views
 
                 ForcaSenha.ProgressColor = color;
                 // Animates the bar to the score over 250 ms.
-                ForcaSenha.ProgressTo(strenght, 250, Easing.Linear);
+                ForcaSenha.ProgressTo(forca, 250, Easing.Linear);
 
                 (BindingContext as CadastroViewModel).HabilitaBotao();
             }
@@ -80,8 +80,8 @@ namespace BelriTia.Views
 
             // Greys the field while the mother is marked unknown; the name is cleared to null and
             // the entry disabled through NomeMaeHabilitado.
-            NomeMae.BackgroundColor = e.Value == true ? Color.FromHex("#f2f2f2") : Color.White;
-            (BindingContext as CadastroViewModel).NomeMae = e.Value == true ? null : NomeMaeTemp;
+            NomeMae.BackgroundColor = e.Value ? Color.FromHex("#f2f2f2") : Color.White;
+            (BindingContext as CadastroViewModel).NomeMae = e.Value ? null : NomeMaeTemp;
             (BindingContext as CadastroViewModel).NomeMaeHabilitado = !e.Value;
             (BindingContext as CadastroViewModel).HabilitaBotao();
         }

@@ -47,7 +47,7 @@ namespace BelriTia.Views
             Context.LoadData();
         }
 
-        private void ApagarCommand(object sender, EventArgs e)
+        private void Apagar_Clicked(object sender, EventArgs e)
         {
             Context.ExecuteApagar(((MenuItem)sender).CommandParameter);
         }

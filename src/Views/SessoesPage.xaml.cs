@@ -34,20 +34,20 @@ namespace BelriTia.Views
 
         void ListView_ItemAppearing(object sender, ItemVisibilityEventArgs e)
         {
-            SessoesViewModel _sessoesViewModel = (this.BindingContext as SessoesViewModel);
+            SessoesViewModel sessoesViewModel = this.BindingContext as SessoesViewModel;
             // EndRecords stops paging once the data runs out.
-            if (_sessoesViewModel.EndRecords) return;
+            if (sessoesViewModel.EndRecords) return;
 
 			var items = (sender as ListView).ItemsSource as ObservableCollection<Sessao>;
             // An empty list has no last item to compare against.
             if (IsBusy || items.Count == 0) return;
 
-			// Only a tap on the last loaded row pages forward: StartRecord rises by 20, e.g. 0 to
-			// 20, before DataBind(false) loads the next batch.
+			// Only the last loaded row appearing pages forward: StartRecord rises by MAX_RECORDS,
+			// e.g. 0 to 20, before DataBind(false) loads the next batch.
 			if ((Sessao)e.Item == items[items.Count - 1])
             {
-                _sessoesViewModel.StartRecord = _sessoesViewModel.StartRecord + 20;
-                _sessoesViewModel.DataBind(false);
+                sessoesViewModel.StartRecord = sessoesViewModel.StartRecord + SessoesViewModel.MAX_RECORDS;
+                sessoesViewModel.DataBind(false);
             }
         }
     }

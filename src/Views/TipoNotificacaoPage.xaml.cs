@@ -62,7 +62,7 @@ namespace BelriTia.Views
             }
         }
 
-        void ApagarCommand(object sender, EventArgs e)
+        void Apagar_Clicked(object sender, EventArgs e)
         {
             var mi = ((MenuItem)sender);
             (BindingContext as TipoNotificacaoViewModel).ExecuteApagar(mi.CommandParameter);

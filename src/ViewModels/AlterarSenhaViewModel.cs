@@ -181,7 +181,7 @@ namespace BelriTia.ViewModels
 		}
 
 		/// <summary>
-		/// Habilitas the botao.
+		/// Enables the button when SenhaValida passes.
 		/// </summary>
 		public void HabilitaBotao()
 		{
@@ -191,9 +191,9 @@ namespace BelriTia.ViewModels
 		}
 
 		/// <summary>
-		/// Senha valida.
+		/// Whether the current and the new password can be sent.
 		/// </summary>
-		/// <returns><c>true</c>, if valida was senhaed, <c>false</c> otherwise.</returns>
+		/// <returns><c>true</c> if the passwords are valid, <c>false</c> otherwise.</returns>
 		public bool SenhaValida()
 		{
 			// The current password only has to be non-empty. The new one must pass ValidarSenha.

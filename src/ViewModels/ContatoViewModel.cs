@@ -121,7 +121,7 @@ namespace BelriTia.ViewModels
             try
             {
                 // Fixed coordinates in degrees, given as latitude then longitude.
-                var location = new Location(Convert.ToDouble(-20.311674), Convert.ToDouble(-40.290421));
+                var location = new Location(-20.311674, -40.290421);
                 var options = new MapLaunchOptions { Name = "Orgao Exemplo" };
                 // Any failure to launch the map app is swallowed, so the tap has no visible
                 // effect.

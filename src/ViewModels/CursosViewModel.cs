@@ -5,9 +5,8 @@ namespace BelriTia.ViewModels
 {
     public class CursosViewModel : ViewModelBase
     {
-        private string _appVersion;
         public string AppVersion {
-            // Reads the app-wide value each time, so the backing field here is never used.
+            // Reads the app-wide value each time.
             get { return App.appVersion; }
         }
 

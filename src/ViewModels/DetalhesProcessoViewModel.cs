@@ -300,7 +300,7 @@ namespace BelriTia.ViewModels
 
                 if (acompanhando.HasValue)
                 {
-                    TipoIcone = acompanhando.Value == true ? "solid" : "regular";
+                    TipoIcone = acompanhando.Value ? "solid" : "regular";
                 }
 
                 // A missing or zero id loads nothing and leaves the details hidden.
@@ -339,7 +339,7 @@ namespace BelriTia.ViewModels
                                                  acompanhando = processo.Acompanhando;
                                                  // A null follow state shows the same "regular" icon
                                                  // as not following.
-                                                 TipoIcone = (processo.Acompanhando == null || processo.Acompanhando.Value == false) ? "regular" : "solid";
+                                                 TipoIcone = (processo.Acompanhando == null || !processo.Acompanhando.Value) ? "regular" : "solid";
 
                                                  Descricao = "Processo " + processo.NumeroCompletoProcesso;
                                                  DescricaoProtocolo = processo.NumeroCompletoProtocolo + " - " + processo.AssuntoProtocolo;

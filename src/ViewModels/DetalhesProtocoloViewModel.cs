@@ -148,7 +148,7 @@ namespace BelriTia.ViewModels
 
                 if (acompanhando.HasValue)
                 {
-                    TipoIcone = acompanhando.Value == true ? "solid" : "regular";
+                    TipoIcone = acompanhando.Value ? "solid" : "regular";
                 }
 
                 // The protocol is fetched only while no id is known, so coming back from a child

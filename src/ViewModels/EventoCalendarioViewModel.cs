@@ -195,7 +195,7 @@ namespace BelriTia.ViewModels
                                 if (code == HttpStatusCode.GatewayTimeout)
                                 {
                                     SemConexao = true;
-                                    MsgSemConexao = msg; ;
+                                    MsgSemConexao = msg;
                                 }
                                 else
                                     NoRecords = true;
@@ -266,7 +266,7 @@ namespace BelriTia.ViewModels
                                 if (code == HttpStatusCode.GatewayTimeout)
                                 {
                                     SemConexao = true;
-                                    MsgSemConexao = msg; ;
+                                    MsgSemConexao = msg;
                                 }
                                 else
                                     NoRecords = true;

@@ -63,7 +63,7 @@ namespace BelriTia.ViewModels
                                     {
                                         // The server returns the new state, so true means
                                         // notifications are now enabled.
-                                        var message = r.Result == true ? "Notificação habilitada" : "Notificação desabilitada";
+                                        var message = r.Result ? "Notificação habilitada" : "Notificação desabilitada";
                                         DependencyService.Get<IToast>().ShowShortToast(message);
                                     }
                                     else

@@ -68,7 +68,6 @@ namespace BelriTia.ViewModels
             get => _userNotVisible;
             set => SetProperty(ref _userNotVisible, value);
         }
-        private string _appVersion;
         public string AppVersion => $"v{App.appVersion}";
 
         public ICommand TapChangeApiUrlCommand { get; private set; }

@@ -44,7 +44,6 @@ namespace BelriTia.ViewModels
             {
                 parameters.TryGetValue("titulo", out string titulo);
                 parameters.TryGetValue("linkExterno", out bool? linkExterno);
-                parameters.TryGetValue("pdf", out bool? pdf);
                 ShowExternalLinkButton = (linkExterno.HasValue && linkExterno.Value);
 
                 Url = url;

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using BelriTia.ServiceApi.Interface;
 using BelriTia.Helpers;
-using System.Collections.ObjectModel;
 using Refit;
 using Xamarin.Forms;
 using Prism.Navigation;

@@ -5,7 +5,6 @@ using BelriTia.ServiceApi.Interface;
 using Prism.Navigation;
 using Prism.Services;
 using Refit;
-using System.Threading.Tasks;
 using BelriTia.Helpers;
 using Xamarin.Forms;
 

@@ -6,7 +6,6 @@ using Prism.Navigation;
 using Prism.Services;
 using Refit;
 using System.Net;
-using System.Threading.Tasks;
 using BelriTia.Helpers;
 using Xamarin.Forms;
 

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using BelriTia.ServiceApi.Interface;
 using BelriTia.Helpers;
 using Prism.Navigation;
-using System.Collections.ObjectModel;
 using System.Linq;
 using Refit;
 using Xamarin.Forms;

@@ -4,8 +4,6 @@ using System.Net;
 using System.Threading.Tasks;
 using BelriTia.ServiceApi.Interface;
 using BelriTia.Helpers;
-using System.Collections.ObjectModel;
-using System.Net;
 using System.Linq;
 using Refit;
 using Xamarin.Forms;

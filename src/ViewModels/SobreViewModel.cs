@@ -10,10 +10,8 @@ namespace BelriTia.ViewModels
     /// </summary>
     public class SobreViewModel : ViewModelBase
     {
-        private string _appVersion;
-
         /// <summary>
-        /// Reads App.appVersion on each get. The _appVersion field is never used.
+        /// Reads App.appVersion on each get.
         /// </summary>
         public string AppVersion
         {

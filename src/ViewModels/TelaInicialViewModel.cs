@@ -90,11 +90,11 @@ namespace BelriTia.ViewModels
         /// </summary>
         private async Task ExecuteCalendario()
         {
-            if (Settings.ServidorVELRELIN == true)
+            if (Settings.ServidorVELRELIN)
             {
                 // This goes through the popup navigation stack from Rg.Plugins.Popup, not the page
                 // stack, and the true argument animates it.
-                await popupNavigation.PushAsync((PopupPage)new SelecaoCalendarioPage(), true);
+                await popupNavigation.PushAsync(new SelecaoCalendarioPage(), true);
             } else
             {
                 await Application.Current.MainPage.Navigation.PushAsync(new EventoCalendarioPage());

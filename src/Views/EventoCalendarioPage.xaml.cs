@@ -26,7 +26,7 @@ namespace BelriTia.Views
 
             if (args.Length > 0)
             {
-                tipoCalendario = args[0].ToString();
+                tipoCalendario = args[0];
             }
         }
 

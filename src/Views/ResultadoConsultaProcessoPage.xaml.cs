@@ -52,11 +52,11 @@ namespace BelriTia.Views
             }
 
             // Only the row matching the last loaded item triggers paging, so the offset grows by
-            // one page of 20 per visit to the end (0, 20, 40…) before DataBind(false) fetches
+            // one page of MAX_RECORDS per visit to the end (0, 20, 40…) before DataBind(false) fetches
             // more.
             if (e.Item as Processo == processos[processos.Count - 1])
             {
-                context.StartRecord = context.StartRecord + 20;
+                context.StartRecord = context.StartRecord + ResultadoConsultaProcessoViewModel.MAX_RECORDS;
                 context.DataBind(false);
             }
         }

@@ -23,12 +23,12 @@ namespace BelriTia.Views
 
             if (args.Length > 0)
             {
-                url = args[0].ToString();
+                url = args[0];
             }
 
             if(args.Length > 1)
             {
-                titulo = args[1].ToString();
+                titulo = args[1];
             }
 
             if(args.Length > 2)

@@ -221,12 +221,12 @@ namespace BelriTia.ViewModels
                         }
                         else
                         {                  
-                            string mensagemErro = ApiExceptionHelper.GetException(r.Exception, out HttpStatusCode status, out string localizador, out string identificador);
+                            string mensagemErro = ApiExceptionHelper.GetException(r.Exception, out HttpStatusCode status, out string codigo, out _);
                             if (status == HttpStatusCode.InternalServerError)
                             {
                                 await _pageDialogService.DisplayAlertAsync("Atenção", "Ocorreu um erro ao tentar cadastrar. Tente novamente mais tarde.", "OK");
                             }
-                            else if (localizador.ToLower() == "existe")
+                            else if (codigo.ToLower() == "existe")
                             {
                                 // The action sheet returns the tapped label, so the comparisons
                                 // below must match these strings exactly. Cancelar matches

@@ -125,8 +125,7 @@ namespace BelriTia.ViewModels
                             }
                             else if (r.Status == TaskStatus.Faulted)
                             {
-                                HttpStatusCode httpStatusCode;
-                                string url, reasonPhraseHeader, exception = ApiExceptionHelper.GetException(r.Exception, out httpStatusCode, out url, out reasonPhraseHeader);
+                                string mensagem = ApiExceptionHelper.GetException(r.Exception, out HttpStatusCode httpStatusCode, out _, out _);
 
                                 // Only a gateway timeout or a forbidden status is shown as a
                                 // connection problem with its message. Every other fault is
@@ -134,7 +133,7 @@ namespace BelriTia.ViewModels
                                 if (httpStatusCode == HttpStatusCode.GatewayTimeout || httpStatusCode == HttpStatusCode.Forbidden)
                                 {
                                     SemConexao = true;
-                                    MsgSemConexao = exception;
+                                    MsgSemConexao = mensagem;
                                 }
                                 else
                                 {

@@ -117,7 +117,7 @@ namespace BelriTia.ViewModels
                                 {
                                     if (r.Status == TaskStatus.Faulted)
                                     {
-                                        var message = ApiExceptionHelper.GetException(r.Exception, out var statusCode, out var url, out var headers);
+                                        var message = ApiExceptionHelper.GetException(r.Exception, out var statusCode, out _, out _);
                                         // Only a gateway timeout or a forbidden status counts as
                                         // having no connection and shows the message; any other
                                         // fault shows the empty-list state.

@@ -187,12 +187,12 @@ namespace BelriTia.ViewModels
                             else if (r.Status == TaskStatus.Faulted)
                             {
                                 string msg = ApiExceptionHelper.GetException(
-                                    r.Exception, out HttpStatusCode code,
-                                    out string resource, out string description);
+                                    r.Exception, out HttpStatusCode statusCode,
+                                    out _, out _);
 
                                 // Only a gateway timeout is shown as the no-connection state with
                                 // its message; any other HTTP failure shows as an empty list.
-                                if (code == HttpStatusCode.GatewayTimeout)
+                                if (statusCode == HttpStatusCode.GatewayTimeout)
                                 {
                                     SemConexao = true;
                                     MsgSemConexao = msg;
@@ -260,10 +260,10 @@ namespace BelriTia.ViewModels
                             else if (r.Status == TaskStatus.Faulted)
                             {
                                 string msg = ApiExceptionHelper.GetException(
-                                    r.Exception, out HttpStatusCode code,
-                                    out string resource, out string description);
+                                    r.Exception, out HttpStatusCode statusCode,
+                                    out _, out _);
 
-                                if (code == HttpStatusCode.GatewayTimeout)
+                                if (statusCode == HttpStatusCode.GatewayTimeout)
                                 {
                                     SemConexao = true;
                                     MsgSemConexao = msg;

@@ -145,14 +145,13 @@ namespace BelriTia.ViewModels
                                  // and shows no error state.
                                  if (Noticias.Count == 0)
                                  {
-                                     HttpStatusCode statusRetorno;
-                                     string Retorno = ApiExceptionHelper.GetException(r.Exception, out statusRetorno, out string title, out string descricao);
+                                     string mensagem = ApiExceptionHelper.GetException(r.Exception, out HttpStatusCode statusRetorno, out _, out _);
                                      // Only timeouts and 403 show the no-connection message; any
                                      // other failure is shown as an empty list.
                                      if (statusRetorno == HttpStatusCode.GatewayTimeout || statusRetorno == HttpStatusCode.Forbidden)
                                      {
                                          SemConexao = true;
-                                         MsgSemConexao = Retorno;
+                                         MsgSemConexao = mensagem;
                                      }
                                      else
                                      {

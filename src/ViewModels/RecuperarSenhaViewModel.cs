@@ -113,7 +113,7 @@ namespace BelriTia.ViewModels
                                 }
                                 else
                                 {
-                                    string message = ApiExceptionHelper.GetException(r.Exception, out HttpStatusCode statusCode, out string detail, out string title);
+                                    string message = ApiExceptionHelper.GetException(r.Exception, out HttpStatusCode statusCode, out _, out _);
 
                                     // A server error (500) is replaced with a generic message.
                                     // Other errors show the text returned by ApiExceptionHelper.

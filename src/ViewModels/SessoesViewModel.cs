@@ -238,7 +238,7 @@ namespace BelriTia.ViewModels
                                 }
                                 if (r.Status == TaskStatus.Faulted)
                                 {
-                                    string erro = ApiExceptionHelper.GetException(r.Exception, out HttpStatusCode statusCode, out string detail, out string title);
+                                    string erro = ApiExceptionHelper.GetException(r.Exception, out HttpStatusCode statusCode, out _, out _);
 
                                     // A gateway timeout (504) is shown as the no-connection state with
                                     // the returned text. Other failures show the empty state.

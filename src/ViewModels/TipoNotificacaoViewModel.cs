@@ -78,17 +78,17 @@ namespace BelriTia.ViewModels
                         if (r.Result)
                         {
                             var id = parameter.Id;
-                            var notificacoesAllByID = App.realmDB.All<Notificacao>().Where(x => x.IdTipoNotificacao == id);
+                            var notificacoesDoTipo = App.realmDB.All<Notificacao>().Where(x => x.IdTipoNotificacao == id);
 
-                            var notificacoesAllByIDRemove = notificacoesAllByID.Where(x => x.DataLeitura != null);
+                            var notificacoesLidas = notificacoesDoTipo.Where(x => x.DataLeitura != null);
 
                             // Both counts are taken before the write, because the queries are live
                             // and would shrink once the rows are removed.
-                            var total = notificacoesAllByIDRemove.ToList().Count();
-                            var totalID = notificacoesAllByID.ToList().Count();
+                            var totalLidas = notificacoesLidas.Count();
+                            var totalDoTipo = notificacoesDoTipo.Count();
                             using (var trans = App.realmDB.BeginWrite())
                             {
-                                App.realmDB.RemoveRange(notificacoesAllByIDRemove);
+                                App.realmDB.RemoveRange(notificacoesLidas);
                                 trans.Commit();
                             }
                             // Only read notifications are removed, so the unread total stays as
@@ -96,7 +96,7 @@ namespace BelriTia.ViewModels
                             // The type's row is removed only when every notification of it was
                             // read. With unread ones left, the row stays and shows the same unread
                             // count.
-                            if (total == totalID)
+                            if (totalLidas == totalDoTipo)
                                 Notificacoes.Remove(Notificacoes.Where(x => x.Id == id).FirstOrDefault());
                         }
                     }
@@ -118,20 +118,20 @@ namespace BelriTia.ViewModels
             {
                 // The list is materialised once, newest first, and every later count and group
                 // works on this copy rather than querying Realm again.
-                var all_notificacoes = App.realmDB.All<Notificacao>().OrderByDescending(x => x.DataCriacao).ToList();
+                var todasNotificacoes = App.realmDB.All<Notificacao>().OrderByDescending(x => x.DataCriacao).ToList();
                 // The global unread count is reset here from the stored notifications.
-                App.TotalNotificacoes = all_notificacoes.Where(x => x.DataLeitura == null).Count();
+                App.TotalNotificacoes = todasNotificacoes.Where(x => x.DataLeitura == null).Count();
                 // One group per type, sender and sender colour. Two senders sharing one type id
                 // give two rows, yet each row counts every unread notification of that id.
-                var all_od = all_notificacoes
+                var tipos = todasNotificacoes
                     .GroupBy(x => new { x.IdTipoNotificacao, x.Remetente, x.CorRemetente })
                     .Select(x => new TipoNotificacao
                     {
                         Id = x.Key.IdTipoNotificacao,
                         Descricao = x.Key.Remetente,
                         CorRemetente = x.Key.CorRemetente,
-                        Quantidade = all_notificacoes.Where(n => n.DataLeitura == null && n.IdTipoNotificacao == x.Key.IdTipoNotificacao).Count(),
-                        UltimaNotificacao = all_notificacoes.Where(n => n.IdTipoNotificacao == x.Key.IdTipoNotificacao)
+                        Quantidade = todasNotificacoes.Where(n => n.DataLeitura == null && n.IdTipoNotificacao == x.Key.IdTipoNotificacao).Count(),
+                        UltimaNotificacao = todasNotificacoes.Where(n => n.IdTipoNotificacao == x.Key.IdTipoNotificacao)
                                             .OrderByDescending(o => o.DataCriacao)
                                             .Select(s => s.DataCriacao)
                                             .FirstOrDefault()
@@ -140,7 +140,7 @@ namespace BelriTia.ViewModels
                     .ThenByDescending(x => x.UltimaNotificacao);
 
                 // Assigning a new collection raises Notificacoes, so bound views rebind to it.
-                Notificacoes = new ObservableCollection<TipoNotificacao>(all_od);
+                Notificacoes = new ObservableCollection<TipoNotificacao>(tipos);
 
                 // The notification list page is told to refresh only when
                 // App.NotificacaoPageSubscribed is set.

@@ -53,7 +53,7 @@ namespace BelriTia.ViewModels
                 // missing value counts as false.
                 parameters.TryGetValue<bool?>("linkExterno", out bool? linkExterno);
 
-                ShowExternalLinkButton = linkExterno != null && linkExterno.Value ? true : false;
+                ShowExternalLinkButton = linkExterno != null && linkExterno.Value;
 
                 Url = url;
                 TituloNavbar = titulo;

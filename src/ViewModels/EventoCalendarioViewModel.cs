@@ -168,8 +168,6 @@ namespace BelriTia.ViewModels
                             if (r.Status == TaskStatus.RanToCompletion)
                             {
                                 var collection = r.Result;
-                                // Unused; the empty check below reads Count directly.
-                                int totalRecords = collection.Count();
 
                                 foreach (EventoCalendario item in collection)
                                 {
@@ -244,7 +242,6 @@ namespace BelriTia.ViewModels
                             if (r.Status == TaskStatus.RanToCompletion)
                             {
                                 var collection = r.Result;
-                                int totalRecords = collection.Count();
 
                                 foreach (EventoCalendario item in collection)
                                 {

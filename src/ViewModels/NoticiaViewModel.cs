@@ -82,8 +82,6 @@ namespace BelriTia.ViewModels
 
         public int Page { get; set; } = 1;
 
-        public long idProcesso;
-
         public async void Detalhar(long idNoticia)
         {
             NavigationParameters navigationParameters = new NavigationParameters()
@@ -122,7 +120,6 @@ namespace BelriTia.ViewModels
                          {
                              if (r.Status == TaskStatus.RanToCompletion)
                              {
-                                 int total = r.Result.Count;
                                  foreach (Noticia noticia in r.Result)
                                  {
                                      Noticias.Add(noticia);

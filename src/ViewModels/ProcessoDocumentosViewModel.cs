@@ -110,12 +110,12 @@ namespace BelriTia.ViewModels
                             Documentos = new ObservableCollection<ProcessoDocumento>();
 
                             int linha = 1;
-                            foreach (ProcessoDocumento processo in documentos)
+                            foreach (ProcessoDocumento documento in documentos)
                             {
                                 // The row label is padded to at least two digits: the 3rd row
                                 // shows "03" and the 120th shows "120".
-                                processo.LineNumber = linha++.ToString().PadLeft(2, '0');
-                                Documentos.Add(processo);
+                                documento.LineNumber = linha++.ToString().PadLeft(2, '0');
+                                Documentos.Add(documento);
                             }
 
                             // NoRecords is only ever set to true here, so a reload that finds rows

@@ -79,8 +79,7 @@ namespace BelriTia.ViewModels
                 {
                     try
                     {
-                        ICollection<ProcessoSessao> comunicacoes = null;
-                        comunicacoes = await RestService.For<IProcessoSessao>(App.httpClient).GetProcessoSessao(idProcesso);
+                        ICollection<ProcessoSessao> sessoes = await RestService.For<IProcessoSessao>(App.httpClient).GetProcessoSessao(idProcesso);
 
                         // The bound collections are changed on the main thread because the request
                         // runs on a worker thread.
@@ -88,9 +87,9 @@ namespace BelriTia.ViewModels
                         {
                             Sessoes = new ObservableCollection<ProcessoSessao>();
 
-                            foreach (ProcessoSessao ProcessoSessao in comunicacoes)
+                            foreach (ProcessoSessao sessao in sessoes)
                             {
-                                Sessoes.Add(ProcessoSessao);
+                                Sessoes.Add(sessao);
                             }
 
                             if (Sessoes.Count == 0)

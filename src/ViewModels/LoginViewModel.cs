@@ -283,11 +283,11 @@ namespace BelriTia.ViewModels
 
         public void RecuperarUltimoCPF()
         {
-            var UltimoCPF = Settings.UltimoCPF;
+            var ultimoCPF = Settings.UltimoCPF;
 
-            if (UltimoCPF != null)
+            if (ultimoCPF != null)
             {
-                Login = UltimoCPF;
+                Login = ultimoCPF;
             }
         }
 

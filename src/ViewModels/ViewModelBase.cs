@@ -187,7 +187,7 @@ namespace BelriTia.ViewModels
                             {
                                 using (var realmTransaction = App.realmDB.BeginWrite())
                                 {
-                                    bool NotificacaoDownloadadaAdicionada = false;
+                                    bool notificacaoAdicionada = false;
 
                                     // Items whose Id is already stored are skipped, so overlapping
                                     // results from the date bound never duplicate a row; a failure
@@ -198,7 +198,7 @@ namespace BelriTia.ViewModels
                                         {
                                             if (!App.realmDB.All<Model.Notificacao>().Any(x => x.Id == item.Id))
                                             {
-                                                NotificacaoDownloadadaAdicionada = true;
+                                                notificacaoAdicionada = true;
                                                 item.Sincronizar = true;
                                                 App.realmDB.Add(item, false);
                                             }
@@ -209,7 +209,7 @@ namespace BelriTia.ViewModels
                                     // The refresh message is sent only when at least one new
                                     // notification was added, and it goes out before Commit, so a
                                     // listener reading right away may not see the new rows.
-                                    if (NotificacaoDownloadadaAdicionada)
+                                    if (notificacaoAdicionada)
                                     {
                                         try
                                         {

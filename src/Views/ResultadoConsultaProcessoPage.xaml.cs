@@ -52,8 +52,8 @@ namespace BelriTia.Views
             }
 
             // Only the row matching the last loaded item triggers paging, so the offset grows by
-            // one page of MAX_RECORDS per visit to the end (0, 20, 40…) before DataBind(false) fetches
-            // more.
+            // one page of MAX_RECORDS per visit to the end (0, 20, 40…) before DataBind(false)
+            // fetches more.
             if (e.Item as Processo == processos[processos.Count - 1])
             {
                 context.StartRecord = context.StartRecord + ResultadoConsultaProcessoViewModel.MAX_RECORDS;
